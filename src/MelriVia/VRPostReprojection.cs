@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace MelriVia
+{
+    public class VRPostReprojection : MonoBehaviour
+    {
+    }
+}

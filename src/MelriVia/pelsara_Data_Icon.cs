@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace MelriVia
+{
+    public class pelsara_Data_Icon : ScriptableObject
+    {
+        public Sprite mainSprite;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace MelriVia
+{
+	public class pelsara_VR_WeaponPosition : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class pelsara_Prop_Remover : MonoBehaviour
+{
+
+}
