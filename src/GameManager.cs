@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using DraraVel_Studios;
+using MelriVia;
 
 public class GameManager : MonoBehaviour
 {

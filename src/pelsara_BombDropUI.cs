@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using DraraVel_Studios;
+using MelriVia;
 
 public class pelsara_BombDropUI : MonoBehaviour
 {
@@ -9,7 +9,7 @@ public class pelsara_BombDropUI : MonoBehaviour
 
     public Canvas mainCanvas;
     public GameObject roundOverScreen;
-    public DraraVel_Studios.pelsara_UI_Panel_Input_VR inputScript;
+    public MelriVia.pelsara_UI_Panel_Input_VR inputScript;
     public Text timer;
     public Text score;
     public Text msg;
@@ -119,14 +119,14 @@ public class pelsara_BombDropUI : MonoBehaviour
     {
         needToClose = false;
         roundOverScreen.SetActive(true);
-        if (DraraVel_Studios.pelsara_Stars.instance.scoreToNextStar > 0)
+        if (pelsara_Stars.instance.scoreToNextStar > 0)
         {
-            stats.text = targets.ToString() + "\n" + score.ToString() + "\n" + DraraVel_Studios.pelsara_Stars.instance.bombsStars.ToString() + "\n" + DraraVel_Studios.pelsara_Stars.instance.scoreToNextStar.ToString();
+            stats.text = targets.ToString() + "\n" + score.ToString() + "\n" + pelsara_Stars.instance.bombsStars.ToString() + "\n" + pelsara_Stars.instance.scoreToNextStar.ToString();
             statsLabel.text = "Targets Hit:\nFinal Score:\nStars:\nScore For Next Star:";
         }
         else
         {
-            stats.text = targets.ToString() + "\n" + score.ToString() + "\n" + DraraVel_Studios.pelsara_Stars.instance.bombsStars.ToString();
+            stats.text = targets.ToString() + "\n" + score.ToString() + "\n" + pelsara_Stars.instance.bombsStars.ToString();
             statsLabel.text = "Targets Hit:\nFinal Score:\nStars:";
         }
             

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DraraVel_Studios.pelsara_MP;
+using static MelriVia.pelsara_MP;
 
 
 public class pelsara_Data_Hardware_Platform : ScriptableObject

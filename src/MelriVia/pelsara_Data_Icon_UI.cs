@@ -1,5 +1,5 @@
 using UnityEngine;
-using static MelriVia.pelsara_Data_Hardware_Platform;
+using static pelsara_Data_Hardware_Platform;
 
 namespace MelriVia
 {

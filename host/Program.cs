@@ -1,0 +1,61 @@
+// The start of the game: loads scene 0, then reads one command a line from standard input (see README) and runs the frames.
+using System;
+using System.Globalization;
+using StandIn;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Scenes.Register();
+            Engine.Boot();
+            string line;
+            while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
+                Run(line);
+            // The player writes PlayerPrefs to disk when the application quits.
+            PlayerPrefs.Save();
+            return 0;
+        }
+
+        public static void Run(string line)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return;
+            string arg = words.Length > 1 ? words[1] : "";
+            switch (words[0])
+            {
+                case "frames": Engine.RunFrames(int.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "key": Input.Press(arg); Engine.RunFrame(); Input.Release(arg); break;
+                case "hold": Input.Press(arg); break;
+                case "release": Input.Release(arg); break;
+                case "axis": Input.SetAxis(arg, float.Parse(words[2], CultureInfo.InvariantCulture)); break;
+                case "click": Click(string.Join(" ", words, 1, words.Length - 1)); break;
+                case "screen": Screen(); break;
+                case "quit": Engine.quitRequested = true; break;
+                default: Console.WriteLine("unknown command: " + words[0]); break;
+            }
+        }
+
+        private static void Click(string name)
+        {
+            foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
+                if (b.gameObject.name == name && b.isActiveAndEnabled) { b.onClick.Invoke(); return; }
+            Console.WriteLine("no active button " + name);
+        }
+
+        private static void Screen()
+        {
+            foreach (MaskableGraphic g in UnityEngine.Object.FindObjectsOfType<MaskableGraphic>())
+            {
+                if (!g.isActiveAndEnabled) continue;
+                if (g is Text t) Console.WriteLine(g.gameObject.name + ": " + t.text);
+                else if (g is TMP_Text tmp) Console.WriteLine(g.gameObject.name + ": " + tmp.text);
+            }
+        }
+    }
+}
