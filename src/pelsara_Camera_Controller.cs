@@ -50,6 +50,7 @@ public class pelsara_Camera_Controller : MonoBehaviour
 	/// </summary>
 	public const byte CAMERA_TYPE_PLAYER  = 1;
 	public const byte CAMERA_TYPE_AIRPLANE= 0;
+	public static class Camera_Type { public const byte Cockpit = CAMERA_TYPE_PLAYER; } // the pilot's own (first person) view
 
 	public delegate void CB_Camera_Changed();
 	public static CB_Camera_Changed event_Camera_Changed;

@@ -23,7 +23,16 @@ public class pelsara_Data_Hardware_Platform : ScriptableObject
         Playstation5,
         Rift,
         Vive,
-        Index
+        Index,
+        Windows,
+        Steam,
+        Steam_VR,
+        Oculus,
+        Playstation,
+        XBox,
+        Stadia,
+        oculus,
+        openxr
     }
 
     public string triggerName;

@@ -303,6 +303,38 @@ public class pelsara_GlobalVariables : MonoBehaviour
     public const ulong BUTTON_BIT_SHOULDER_LEFT_DOWN = 268435456;
     public const ulong BUTTON_BIT_SHOULDER_RIGHT_DOWN = 536870912;
 
+    // DualShock 4 names for the same button bits
+    public const ulong DS4_BUTTON_X_PRESS = BUTTON_BIT_A_PRESSED;
+    public const ulong DS4_BUTTON_X_RELEASE = BUTTON_BIT_A_RELEASED;
+    public const ulong DS4_BUTTON_X_FIRE = BUTTON_BIT_A_DOWN;
+    public const ulong DS4_BUTTON_O_PRESS = BUTTON_BIT_B_PRESSED;
+    public const ulong DS4_BUTTON_O_RELEASE = BUTTON_BIT_B_RELEASED;
+    public const ulong DS4_BUTTON_O_FIRE = BUTTON_BIT_B_DOWN;
+    public const ulong DS4_BUTTON_SQUARE_PRESS = BUTTON_BIT_X_PRESSED;
+    public const ulong DS4_BUTTON_SQUARE_RELEASE = BUTTON_BIT_X_RELEASED;
+    public const ulong DS4_BUTTON_SQUARE_FIRE = BUTTON_BIT_X_DOWN;
+    public const ulong DS4_BUTTON_TRIANGLE_PRESS = BUTTON_BIT_Y_PRESSED;
+    public const ulong DS4_BUTTON_TRIANGLE_RELEASE = BUTTON_BIT_Y_RELEASED;
+    public const ulong DS4_BUTTON_TRIANGLE_FIRE = BUTTON_BIT_Y_DOWN;
+    public const ulong DS4_BUTTON_DPAD_U_PRESS = BUTTON_BIT_DPAD_UP;
+    public const ulong DS4_BUTTON_DPAD_D_PRESS = BUTTON_BIT_DPAD_DOWN;
+    public const ulong DS4_BUTTON_DPAD_L_PRESS = BUTTON_BIT_DPAD_LEFT;
+    public const ulong DS4_BUTTON_DPAD_R_PRESS = BUTTON_BIT_DPAD_RIGHT;
+    public const ulong DS4_BUTTON_SHOULDER_L_PRESS = BUTTON_BIT_SHOULDER_LEFT_PRESSED;
+    public const ulong DS4_BUTTON_SHOULDER_L_FIRE = BUTTON_BIT_SHOULDER_LEFT_DOWN;
+    public const ulong DS4_BUTTON_TRIGGER_L_PRESS = BUTTON_BIT_TRIGGER_LEFT_PRESSED;
+    public const ulong DS4_BUTTON_TRIGGER_L_RELEASE = BUTTON_BIT_TRIGGER_LEFT_RELEASED;
+    public const ulong DS4_BUTTON_TRIGGER_L_FIRE = BUTTON_BIT_TRIGGER_LEFT;
+    public const ulong DS4_BUTTON_STICK_L_FIRE = BUTTON_BIT_LEFT_STICK_PRESSED;
+    public const ulong DS4_BUTTON_SHOULDER_R_PRESS = BUTTON_BIT_SHOULDER_RIGHT_PRESSED;
+    public const ulong DS4_BUTTON_SHOULDER_R_FIRE = BUTTON_BIT_SHOULDER_RIGHT_DOWN;
+    public const ulong DS4_BUTTON_TRIGGER_R_PRESS = BUTTON_BIT_TRIGGER_RIGHT_PRESSED;
+    public const ulong DS4_BUTTON_TRIGGER_R_RELEASE = BUTTON_BIT_TRIGGER_RIGHT_RELEASED;
+    public const ulong DS4_BUTTON_TRIGGER_R_FIRE = BUTTON_BIT_TRIGGER_RIGHT;
+    public const ulong DS4_BUTTON_STICK_R_FIRE = BUTTON_BIT_RIGHT_STICK_PRESSED;
+    public const ulong DS4_BUTTON_MENU = BUTTON_BIT_START;
+    public const ulong DS4_BUTTON_TOUCHPAD = BUTTON_BIT_TOUCHPAD;
+
 
 
 
@@ -587,6 +619,7 @@ public class pelsara_GlobalVariables : MonoBehaviour
         Killstreaks,
         NumStats
     }
+    public enum player_stat { score, kills, deaths, shots_fired }
 
     public const byte CLASS_ASSAULT = 0;
     public const byte CLASS_MEDIC = 1;

@@ -27,9 +27,9 @@ public class pelsara_MP_Remote_Plane : MonoBehaviour
     public Transform mainTransform;
 	public Transform rearGunnerAimingTransform;
 
-    public pelsara_Weapon[] planeWeapons;
+    public MelriVia.pelsara_Weapon[] planeWeapons;
 
-    public pelsara_Weapon rearGunner;
+    public MelriVia.pelsara_Weapon rearGunner;
 
     public pelsara_InGame_Panel_Nametag nameTagScript;
     public pelsara_InGame_Panel_Points[] pointsPanel;
@@ -255,7 +255,7 @@ public class pelsara_MP_Remote_Plane : MonoBehaviour
     }
 
 
-    public void Setup(int playerIndex, bool isChampion)
+    public void Setup(int playerIndex, bool isChampion = false)
     {
 
       

@@ -637,15 +637,15 @@ public class pelsara_MainPlayer_Player : pelsara_Player
 
         switch (mainWeaponInfo.weaponRecords[weaponIndex].weaponItem.typeOfWeapon)
         {
-            case pelsara_Data_Weapon.Weapon_Type.TwoHandedPrimaryGun:
+            case MelriVia.pelsara_Data_Weapon.Weapon_Type.TwoHandedPrimaryGun:
                 mainAudio.clip = soundWieldPrimary;
                 mainAudio.Play();
                 break;
-            case pelsara_Data_Weapon.Weapon_Type.SingleHandedSidearm:
+            case MelriVia.pelsara_Data_Weapon.Weapon_Type.SingleHandedSidearm:
                 mainAudio.clip = soundWieldSecondary;
                 mainAudio.Play();
                 break;
-            case pelsara_Data_Weapon.Weapon_Type.Melee:
+            case MelriVia.pelsara_Data_Weapon.Weapon_Type.Melee:
                 mainAudio.clip = soundWieldMelee;
                 mainAudio.Play();
                 break;

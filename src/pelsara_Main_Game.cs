@@ -77,6 +77,13 @@ public class pelsara_Main_Game : MonoBehaviour
     [System.NonSerialized]
     public static float fixedUpdateTimeSqrdInverse = 0.00001f;
 
+    // Time step of the updates that run at 30 frames a second
+    [System.NonSerialized]
+    public static float frequency30FPS = 1f / 30f;
+
+    [System.NonSerialized]
+    public float timeLevelWasLoaded;
+
     [System.NonSerialized]
     public byte numMPGameLevels;
 

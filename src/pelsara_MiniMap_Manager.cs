@@ -343,7 +343,7 @@ public class MapObject
 
 
     //add a blip to the map spawning an icon where an object is
-    public int Add_Item_To_Map(byte ID, Transform positionTransform, bool hoverOnBorder, pelsara_Data_Team objectTeam)
+    public int Add_Item_To_Map(byte ID, Transform positionTransform, bool hoverOnBorder = false, pelsara_Data_Team objectTeam = null)
     {
 		//chek if we should do anything
 		bool iconFound = false;

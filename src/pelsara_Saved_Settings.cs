@@ -261,7 +261,7 @@ public class pelsara_Saved_Settings : MonoBehaviour
 
         pelsara_GlobalVariables.volumeEngines = PlayerPrefs.GetFloat("enginesVolume", pelsara_GlobalVariables.volumeEngines);
         pelsara_GlobalVariables.volumeWeapons = PlayerPrefs.GetFloat("weaponsVolume", pelsara_GlobalVariables.volumeWeapons);
-        pelsara_Weapon.masterVolume = pelsara_GlobalVariables.volumeWeapons;
+        MelriVia.pelsara_Weapon.masterVolume = pelsara_GlobalVariables.volumeWeapons;
 
         if (pelsara_GlobalVariables.autoTurn)
         {

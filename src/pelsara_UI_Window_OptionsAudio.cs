@@ -87,7 +87,7 @@ public class pelsara_UI_Window_OptionsAudio : MonoBehaviour
 	public void Slider_Weapons_Moved()
 	{
 		pelsara_GlobalVariables.volumeWeapons = weaponSlider.value;
-		pelsara_Weapon.masterVolume = pelsara_GlobalVariables.volumeWeapons;
+		MelriVia.pelsara_Weapon.masterVolume = pelsara_GlobalVariables.volumeWeapons;
 	}
 
 	public void Button_Close()

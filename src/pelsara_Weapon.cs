@@ -334,7 +334,7 @@ public class pelsara_Weapon : MonoBehaviour
             this.tracer.Set_Range(this.ammoItem.range);
             if (!this.usedByRemotePlayer)
             {
-                this.tracer.Set_Velocity(this.mainPlayer.mainPlayerVelocity, 2f);
+                this.tracer.Set_Velocity(this.mainPlayer.mainPlayerVelocity);
                 this.tracer.Ignore_LayerMask(pelsara_Main_Game.instance.layerMask_LocalPlayer);
             }
         }

@@ -6,7 +6,6 @@ using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
 using TMPro;
 using MelriVia;
-using MelriVia.Utilities;
 
 // Controls main Game scoreboard
 public class pelsara_Window_Scoreboard_Controller : MonoBehaviour

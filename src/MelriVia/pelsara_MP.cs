@@ -17,6 +17,8 @@ namespace MelriVia
 		public enum Room_Grouping {TeamModes, BattleRoyale, CoOp, PartyLobby}
 		public enum Stats_Player {Score, Kills, Deaths, Shots, Headshots, Killstreaks, NumStats}
 		public enum CrossPlay_Group {All, PC_Only, Playstation_Only}
+		public enum Network_Event {Find_Servers, Check_Server_Availability}
+		public enum Network_Error_Reason {Demo_Mode_No_Active}
 		public const int NUM_ONLINE_TEAMS = 2;
 		public const int NUM_REMOTE_PLAYERS_IN_CHAT = 15;
 		public const byte NUM_AWARDS = 31;

@@ -146,7 +146,7 @@ namespace MelriVia {
             becameHost = false;
             pelsara_MP.mpActive = true;
 
-            if (pelsara_MP_Networking.networkState == pelsara_MP_Networking.Network_State.NA) {
+            if (pelsara_MP_Networking.networkState == pelsara_MP.Network_State.Disconnected) {
                 inRoom = false;
                 inLobby = false;
 
@@ -157,8 +157,8 @@ namespace MelriVia {
 
         public void Close_Online_Play() {
             switch (pelsara_MP_Networking.networkState) {
-                case pelsara_MP_Networking.Network_State.Connected:
-                case pelsara_MP_Networking.Network_State.Connecting:
+                case pelsara_MP.Network_State.Connected:
+                case pelsara_MP.Network_State.Connecting:
                     pelsara_MP_Networking.instance.Stop_Networking();
                     break;
 

@@ -7,6 +7,7 @@ namespace MelriVia {
         public static pelsara_MP_Networking instance;
         public static pelsara_MP.Network_State networkState;
         public static pelsara_MP.Network_Operation networkOperation;
+        public enum Network_codes {client_alive_ping, client_alive_pong, receive_final_score, receive_player_party_id, receive_score_count, receive_winning_player, receive_stats, receive_stats_round_over}
 
         public static object[] data;
 

@@ -71,7 +71,7 @@ namespace MelriVia
             return true;
         }
 
-        public bool Load_Scene_If_Not_Loaded(int sceneID, bool blockLoadingOtherScenes,
+        public bool Load_Scene_If_Not_Loaded(int sceneID, bool blockLoadingOtherScenes = false,
                                              LoadSceneMode loadMode = LoadSceneMode.Single)
         {
             if (blockingInProgress || sceneID >= scenesInBuild.Length || scenesInBuild[sceneID].isLoaded)

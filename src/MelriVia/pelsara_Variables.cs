@@ -16,6 +16,8 @@ namespace MelriVia
 			Storm,
 			Fall,
 			VehicleImpact,
+			Rocket,
+			EMP,
 		}
 
 		public enum platformType

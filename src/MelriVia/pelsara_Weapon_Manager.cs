@@ -323,6 +323,13 @@ namespace MelriVia
             }                
         }
 
+        public void Local_Player_Died()
+        {
+            //Back to the default melee weapon when weapons are lost on death:
+            if (loseWeaponsOnDeath && pelsara_Weapon_Info.instance != null)
+                Set_Default_Melee_Weapon();
+        }
+
         [System.NonSerialized] public bool loseWeaponsOnDeath = true; //If true, then players will lose all of their weapons on death. (And they can thus spawn with a weapon of their choice.)
 
         [Serializable]

@@ -7,7 +7,10 @@ namespace TMPro
     public class TMP_Text : MaskableGraphic
     {
         public string text = "";
+        public Bounds textBounds { get { return new Bounds(Vector3.zero, new Vector3(text.Length * 10f, 10f, 0f)); } }
         public void SetText(string sourceText) { text = sourceText; }
+        public void SetCharArray(char[] sourceText) { text = new string(sourceText).TrimEnd('\0'); }
+        public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
     }
 
     public class TextMeshProUGUI : TMP_Text { }

@@ -49,7 +49,7 @@ namespace StandIn
             loadedScenes.Clear(); sceneBuilders.Clear();
             SceneManager.ClearHandlers();
             physicsStep = null; quitRequested = false; deferAwake = 0; buildingScene = int.MinValue; activeScene = 0;
-            Time.Reset(); Input.Reset();
+            Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); ModuleState.Reset(); Photon.Pun.PhotonNetwork.Reset();
         }
 
         public static void RunFrames(int count)
@@ -294,7 +294,7 @@ namespace StandIn
                 if (y is Coroutine other && other.done) continue;
                 if (y is AsyncOperation op && op.isDone) continue;
                 if (y is WaitForSeconds w) { co.resumeAt = Time.timeAsDouble + w.seconds - 1e-6; }
-                co.wait = y ?? co;
+                co.wait = y;
                 return;
             }
             co.done = true;

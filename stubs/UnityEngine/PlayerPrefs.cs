@@ -36,6 +36,9 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
         public static void SetString(string key, string value) { Values[key] = value; }
 
+        // A new run reads the file again: what was not saved is gone.
+        internal static void Reset() { values = null; }
+
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);

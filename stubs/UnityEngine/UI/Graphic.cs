@@ -15,4 +15,9 @@ namespace UnityEngine.UI
     {
         public string text = "";
     }
+
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite;
+    }
 }

@@ -1,0 +1,6 @@
+namespace MelriVia
+{
+    public static class pelsara_CharacterType
+    {
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class pelsara_Manager_Audio : MonoBehaviour
+{
+}

@@ -1,0 +1,33 @@
+// Stand-in for Crosstales Bad Word Filter's BadWordManager: a small working filter over a short list of English swear words, matched as whole words in any case.
+using System.Text.RegularExpressions;
+using Crosstales.Common.Util;
+
+namespace Crosstales.BWF.Manager
+{
+    public delegate void ContainsComplete(string text, bool result);
+
+    public class BadWordManager : Singleton<BadWordManager>
+    {
+        private static readonly Regex badWords = new Regex(
+            @"\b(fuck|shit|bitch|bastard|asshole|dick|cunt|piss|cock|slut|whore|wanker)\b",
+            RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+
+        public event ContainsComplete OnContainsComplete;
+
+        public bool Contains(string text)
+        {
+            return !string.IsNullOrEmpty(text) && badWords.IsMatch(text);
+        }
+
+        public void ContainsAsync(string text)
+        {
+            bool result = Contains(text);
+            OnContainsComplete?.Invoke(text, result);
+        }
+    }
+}
+
+namespace Crosstales.BWF.Filter
+{
+    internal static class NamespaceMarker { }
+}

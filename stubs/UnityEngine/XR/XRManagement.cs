@@ -1,0 +1,56 @@
+// Stand-in for UnityEngine.XR.Management: the XR plug-in manager of a PC with no headset, so no loader starts unless a test attaches a headset.
+using System.Collections;
+
+namespace UnityEngine.XR.Management
+{
+    public class XRGeneralSettings : ScriptableObject
+    {
+        private static XRGeneralSettings instance;
+        private XRManagerSettings manager;
+
+        public static XRGeneralSettings Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = CreateInstance<XRGeneralSettings>();
+                    instance.manager = CreateInstance<XRManagerSettings>();
+                }
+                return instance;
+            }
+        }
+
+        public XRManagerSettings Manager { get { return manager; } }
+    }
+
+    public sealed class XRManagerSettings : ScriptableObject
+    {
+        // A test's own switch: a headset is plugged in, so InitializeLoader finds a loader.
+        public static bool headsetAttachedForTests;
+
+        public XRLoader activeLoader { get; private set; }
+        public bool isInitializationComplete { get { return activeLoader != null; } }
+
+        public IEnumerator InitializeLoader()
+        {
+            if (activeLoader == null && headsetAttachedForTests) activeLoader = CreateInstance<XRLoader>();
+            yield break;
+        }
+
+        public void StartSubsystems()
+        {
+            if (activeLoader != null) activeLoader.Start();
+        }
+
+        public void DeinitializeLoader() { activeLoader = null; }
+    }
+
+    public class XRLoader : ScriptableObject
+    {
+        private readonly XRInputSubsystem input = new XRInputSubsystem();
+
+        public bool Start() { return true; }
+        public T GetLoadedSubsystem<T>() where T : class { return input as T; }
+    }
+}
