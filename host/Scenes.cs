@@ -75,19 +75,6 @@ namespace Host
             leaderboards.lowestScoreFirst = new[] { true, false, false, false };
             game.AddComponent<EventSystem>();
 
-            // devices and VR, which keep themselves across scenes
-            pelsara_PS4 ps4 = Obj("PS4").AddComponent<pelsara_PS4>();
-            ps4.moveControllersPrimary = new pelsara_PS4_MoveController[4];
-            ps4.moveControllersSecondary = new pelsara_PS4_MoveController[4];
-            for (int i = 0; i < 4; i++)
-            {
-                ps4.moveControllersPrimary[i] = Obj("Move Controller " + i, ps4.transform).AddComponent<pelsara_PS4_MoveController>();
-                ps4.moveControllersSecondary[i] = Obj("Move Controller Secondary " + i, ps4.transform).AddComponent<pelsara_PS4_MoveController>();
-            }
-            pelsara_Manager_VR_OpenXR vr = Obj("VR Manager").AddComponent<pelsara_Manager_VR_OpenXR>();
-            foreach (System.Reflection.FieldInfo f in typeof(pelsara_Manager_VR_OpenXR).GetFields())
-                if (f.FieldType == typeof(InputActionReference)) f.SetValue(vr, Asset<InputActionReference>(f.Name));
-
             // fading to black between scenes
             GameObject fader = Obj("Fade To Black");
             pelsara_Fade_To_Black fade = fader.AddComponent<pelsara_Fade_To_Black>();
@@ -125,11 +112,23 @@ namespace Host
             ui.UI_Windows = new GameObject[0];
             ui.UI_WindowsHeadset = new GameObject[0];
             Text fpsText = Label("FPS", uiObject.transform, "");
-            fpsText.enabled = false;
             uiObject.AddComponent<pelsara_FPS>().mainText = fpsText;
             pelsara_RewardTokens rewardTokens = uiObject.AddComponent<pelsara_RewardTokens>();
             rewardTokens.pointsText = Label("Points", uiObject.transform, "");
             rewardTokens.tokensText = Label("Tokens", uiObject.transform, "");
+
+            // devices and VR, which keep themselves across scenes
+            pelsara_PS4 ps4 = Obj("PS4").AddComponent<pelsara_PS4>();
+            ps4.moveControllersPrimary = new pelsara_PS4_MoveController[4];
+            ps4.moveControllersSecondary = new pelsara_PS4_MoveController[4];
+            for (int i = 0; i < 4; i++)
+            {
+                ps4.moveControllersPrimary[i] = Obj("Move Controller " + i, ps4.transform).AddComponent<pelsara_PS4_MoveController>();
+                ps4.moveControllersSecondary[i] = Obj("Move Controller Secondary " + i, ps4.transform).AddComponent<pelsara_PS4_MoveController>();
+            }
+            pelsara_Manager_VR_OpenXR vr = Obj("VR Manager").AddComponent<pelsara_Manager_VR_OpenXR>();
+            foreach (System.Reflection.FieldInfo f in typeof(pelsara_Manager_VR_OpenXR).GetFields())
+                if (f.FieldType == typeof(InputActionReference)) f.SetValue(vr, Asset<InputActionReference>(f.Name));
 
             Build_Windows(ui);
 

@@ -40,6 +40,11 @@ public class pelsara_Sounds_And_Music : MonoBehaviour
 
     #endregion
 
+    private void Awake()
+    {
+        instance = this;
+    }
+
     private void Start()
     {
         numLevelTracks = (byte)levelTracks.Length;

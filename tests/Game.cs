@@ -21,6 +21,8 @@ namespace Tests
             Engine.Reset();
             if (freshSettings && Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
             Environment.SetEnvironmentVariable("RCAC_DATA_PATH", dataPath);
+            // a new run of the game loads its settings on the first frames
+            pelsara_GlobalVariables.needToLoadSettings = true;
             Host.Scenes.Register();
             Engine.sceneBuilders.AddRange(extraScenes);
             Engine.Boot();

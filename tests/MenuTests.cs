@@ -9,6 +9,35 @@ namespace Tests
     public class MenuTests
     {
         [Fact]
+        public void Changed_option_is_saved_and_back_after_a_restart()
+        {
+            Game.Start();
+            bool before = pelsara_GlobalVariables.fixedChaseCam;
+            Game.Type("click Options", "frames 2", "click Fixed Chase Camera", "click Close Options", "frames 200");
+            pelsara_GlobalVariables.fixedChaseCam = before;
+
+            Game.Start(false);
+            Assert.Equal(!before, pelsara_GlobalVariables.fixedChaseCam);
+        }
+
+        [Fact]
+        public void Main_menu_buttons_open_their_windows_and_closing_brings_the_menu_back()
+        {
+            Game.Start();
+            Assert.Contains("Title: RC Airplane Challenge", Game.Screen());
+
+            Game.Type("click Controls", "frames 2");
+            Assert.DoesNotContain("Title:", Game.Screen());
+            Assert.Contains("Close Controls", Game.Screen());
+
+            Game.Type("click Close Controls", "frames 2");
+            Assert.Contains("Title: RC Airplane Challenge", Game.Screen());
+
+            Game.Type("click Quit");
+            Assert.True(Engine.quitRequested);
+        }
+
+        [Fact]
         public void Play_menu_changes_mode_and_map_and_plays_the_chosen_map()
         {
             Game.Start();
@@ -19,6 +48,81 @@ namespace Tests
             Game.Type("key Space", "key Space", "key Space", "key Return", "frames 300");
             Assert.Equal(pelsara_GlobalVariables.RCAC_GameMode.gameModeRings, pelsara_GlobalVariables.gameMode);
             Assert.True(SceneManager.GetSceneByBuildIndex(Host.Scenes.FirstMap).isLoaded);
+        }
+
+        [Fact]
+        public void Locked_map_asks_for_points_without_a_token_and_spends_a_token_to_unlock()
+        {
+            Game.Start();
+            pelsara_GlobalVariables.tokens = 0;
+            Game.Type("click Play", "frames 2", "key Space", "key Return", "frames 2");
+            Assert.Contains("Info Text: You need 1000 points", Game.Screen());
+
+            Game.Type("click Close Info", "frames 2");
+            Assert.Contains("Map: Island", Game.Screen());
+
+            pelsara_GlobalVariables.tokens = 1;
+            Game.Type("key Return", "frames 2", "click Yes", "frames 300");
+            Assert.Equal(0, pelsara_GlobalVariables.tokens);
+            Assert.True(pelsara_GlobalVariables.mapUnlocked[1]);
+            Assert.True(SceneManager.GetSceneByBuildIndex(Host.Scenes.FirstMap + 1).isLoaded);
+        }
+
+        [Fact]
+        public void Options_change_the_settings_tell_the_listeners_and_set_the_quality()
+        {
+            Game.Start();
+            int changed = -1;
+            pelsara_Main_Game.instance.cb_OptionsChanged += id => changed = id;
+            Game.Type("click Options", "frames 2", "click Quality", "click Fixed Chase Camera");
+
+            Assert.Equal(1, pelsara_GlobalVariables.qualityLevel);
+            Assert.Equal(1, QualitySettings.GetQualityLevel());
+            Assert.True(pelsara_GlobalVariables.fixedChaseCam);
+            Assert.Equal(8, changed);
+        }
+
+        [Fact]
+        public void Leaderboard_window_shows_the_current_board_and_closes()
+        {
+            Game.Start();
+            Game.Type("click Leaderboard", "frames 2");
+            Assert.Contains("No Scores: No scores yet", Game.Screen());
+
+            Game.Type("key Escape", "frames 2");
+            pelsara_Leaderboards.instance.currentLeaderBoard = 1;
+            pelsara_Leaderboards.instance.Register_New_High_Score(0, 250);
+            pelsara_Leaderboards.instance.currentLeaderBoard = 0;
+            Game.Type("click Leaderboard", "frames 2");
+            Assert.Contains("No Scores: No scores yet", Game.Screen());
+            pelsara_Leaderboards.instance.currentLeaderBoard = 1;
+            Game.Type("key Escape", "frames 2", "click Leaderboard", "frames 2");
+            Assert.Contains("Rank 1: 1. ", Game.Screen());
+            Assert.Contains("250", Game.Screen());
+        }
+
+        [Fact]
+        public void Menu_click_and_music_play_and_the_music_slider_sets_the_volume()
+        {
+            Game.Start();
+            Assert.True(pelsara_Sounds_And_Music.instance.musicAudioSource.isPlaying);
+            Game.Type("click Options", "frames 2");
+            Assert.True(pelsara_UI.instance.buttonSound.isPlaying);
+
+            Game.Type("click Audio Options", "frames 2", "click Music Volume");
+            Assert.Equal(pelsara_GlobalVariables.volumeMusic, pelsara_Music.instance.musicSource.volume);
+        }
+
+        [Fact]
+        public void B_toggles_the_FPS_text_and_Y_the_anti_aliasing()
+        {
+            Game.Start();
+            bool antiAliasing = pelsara_GlobalVariables.usingAntiAliasing;
+            Assert.Contains(" FPS: ", Game.Screen());
+            Game.Type("key B", "frames 1");
+            Assert.DoesNotContain(" FPS: ", Game.Screen());
+            Game.Type("key Y", "frames 1");
+            Assert.NotEqual(antiAliasing, pelsara_GlobalVariables.usingAntiAliasing);
         }
     }
 }
