@@ -52,7 +52,7 @@ public class pelsara_Leaderboards : MonoBehaviour
         List<Leader_Board_Entry> board = localBoards[currentLeaderBoard];
         bool lowestFirst = currentLeaderBoard < lowestScoreFirst.Length && lowestScoreFirst[currentLeaderBoard];
 
-        int existing = board.FindIndex(e => e.playerName == playerName);
+        int existing = board.FindIndex(e => e.accountID == playerIndex);
         if (existing > -1)
         {
             long best = board[existing].playerScore;

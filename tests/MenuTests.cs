@@ -51,7 +51,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Locked_map_asks_for_points_without_a_token_and_spends_a_token_to_unlock()
+        public void Locked_map_asks_for_points_without_a_token_and_spends_a_token_only_on_yes()
         {
             Game.Start();
             pelsara_GlobalVariables.tokens = 0;
@@ -62,6 +62,10 @@ namespace Tests
             Assert.Contains("Map: Island", Game.Screen());
 
             pelsara_GlobalVariables.tokens = 1;
+            Game.Type("key Return", "frames 2", "click No", "frames 2");
+            Assert.Equal(1, pelsara_GlobalVariables.tokens);
+            Assert.False(pelsara_GlobalVariables.mapUnlocked[1]);
+
             Game.Type("key Return", "frames 2", "click Yes", "frames 300");
             Assert.Equal(0, pelsara_GlobalVariables.tokens);
             Assert.True(pelsara_GlobalVariables.mapUnlocked[1]);
@@ -90,15 +94,32 @@ namespace Tests
             Assert.Contains("No Scores: No scores yet", Game.Screen());
 
             Game.Type("key Escape", "frames 2");
-            pelsara_Leaderboards.instance.currentLeaderBoard = 1;
+            Assert.Contains("Title: RC Airplane Challenge", Game.Screen());
+
             pelsara_Leaderboards.instance.Register_New_High_Score(0, 250);
-            pelsara_Leaderboards.instance.currentLeaderBoard = 0;
             Game.Type("click Leaderboard", "frames 2");
-            Assert.Contains("No Scores: No scores yet", Game.Screen());
-            pelsara_Leaderboards.instance.currentLeaderBoard = 1;
-            Game.Type("key Escape", "frames 2", "click Leaderboard", "frames 2");
             Assert.Contains("Rank 1: 1. ", Game.Screen());
-            Assert.Contains("250", Game.Screen());
+            Assert.Contains(" 250", Game.Screen());
+        }
+
+        [Fact]
+        public void Leaderboards_keep_each_players_best_score_and_rank_times_lowest_first()
+        {
+            Game.Start();
+            pelsara_Leaderboards boards = pelsara_Leaderboards.instance;
+            boards.currentLeaderBoard = 1;
+            boards.Register_New_High_Score(0, 300);
+            boards.Register_New_High_Score(0, 200);
+            boards.Load_Local_Board();
+            Assert.Equal(1, boards.numLeaderboardEntries);
+            Assert.Equal(300, boards.leaderBoardEntries[0].playerScore);
+
+            boards.currentLeaderBoard = 0;
+            boards.Register_New_High_Score(0, 5000);
+            boards.Register_New_High_Score(0, 4000);
+            boards.Register_New_High_Score(1, 4500);
+            boards.Load_Local_Board();
+            Assert.Equal(new long[] { 4000, 4500 }, new[] { boards.leaderBoardEntries[0].playerScore, boards.leaderBoardEntries[1].playerScore });
         }
 
         [Fact]
