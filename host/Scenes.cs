@@ -3,7 +3,6 @@
 using System;
 using MelriVia;
 using StandIn;
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -61,8 +60,7 @@ namespace Host
             controller.rudderScript = game.AddComponent<pelsara_3dRudder>();
             game.AddComponent<pelsara_Thrustmaster_FlightStick>();
             pelsara_Manager_Events events = game.AddComponent<pelsara_Manager_Events>();
-            foreach (System.Reflection.FieldInfo f in typeof(pelsara_Manager_Events).GetFields())
-                if (f.FieldType == typeof(pelsara_Data_Event)) f.SetValue(events, Asset<pelsara_Data_Event>(f.Name));
+            Blank_Assets<pelsara_Data_Event>(events);
             events.singularEvents = new pelsara_Data_Event[0];
             pelsara_RCAC rcac = game.AddComponent<pelsara_RCAC>();
             rcac.maps = new pelsara_RCAC.Map_Info[mapNames.Length];
@@ -127,8 +125,7 @@ namespace Host
                 ps4.moveControllersSecondary[i] = Obj("Move Controller Secondary " + i, ps4.transform).AddComponent<pelsara_PS4_MoveController>();
             }
             pelsara_Manager_VR_OpenXR vr = Obj("VR Manager").AddComponent<pelsara_Manager_VR_OpenXR>();
-            foreach (System.Reflection.FieldInfo f in typeof(pelsara_Manager_VR_OpenXR).GetFields())
-                if (f.FieldType == typeof(InputActionReference)) f.SetValue(vr, Asset<InputActionReference>(f.Name));
+            Blank_Assets<InputActionReference>(vr);
 
             Build_Windows(ui);
 
@@ -309,6 +306,13 @@ namespace Host
             return asset;
         }
 
+        // Sets every public field of type T on the component to a blank asset named after the field.
+        private static void Blank_Assets<T>(object component) where T : ScriptableObject
+        {
+            foreach (System.Reflection.FieldInfo f in component.GetType().GetFields())
+                if (f.FieldType == typeof(T)) f.SetValue(component, Asset<T>(f.Name));
+        }
+
         private static pelsara_Data_Hardware_Platform Platform(pelsara_Data_Hardware_Platform.platformType type)
         {
             pelsara_Data_Hardware_Platform platform = Asset<pelsara_Data_Hardware_Platform>(type.ToString());
@@ -354,7 +358,7 @@ namespace Host
             return button;
         }
 
-        // A slider is moved with its `Slider` button pair in the real menu; here `click NAME` moves it a tenth of its range up.
+        // Nothing draws a slider here: `click NAME` moves it a tenth of its range up (back to the start past the end) and tells the window.
         private static Slider Slider(string name, Transform parent, float min, float max, bool wholeNumbers, UnityAction onChanged)
         {
             GameObject go = Obj(name, parent);

@@ -26,7 +26,7 @@ namespace StandIn
         private static readonly List<(Object obj, double time)> pendingDestroys = new List<(Object, double)>();
         private static readonly List<(int index, LoadSceneMode mode, AsyncOperation op, bool unload)> pendingLoads = new List<(int, LoadSceneMode, AsyncOperation, bool)>();
         private static readonly List<Component> pendingAwake = new List<Component>();
-        private static readonly Dictionary<(Type, string, int), MethodInfo> messageCache = new Dictionary<(Type, string, int), MethodInfo>();
+        private static readonly Dictionary<(Type, string, int), (MethodInfo method, bool takesArgs)> messageCache = new Dictionary<(Type, string, int), (MethodInfo, bool)>();
         internal static readonly HashSet<int> loadedScenes = new HashSet<int>();
         private static int deferAwake;
         private static int buildingScene = int.MinValue;
@@ -92,29 +92,28 @@ namespace StandIn
         /// <summary>Calls the message on a behaviour if its class (or a base class) declares it. True where it did.</summary>
         public static bool Send(MonoBehaviour b, string message, object[] args)
         {
-            MethodInfo m = FindMessage(b.GetType(), message, args.Length);
+            (MethodInfo m, bool takesArgs) = FindMessage(b.GetType(), message, args.Length);
             if (m == null) return false;
             try
             {
-                object result = m.Invoke(b, m.GetParameters().Length == 0 ? null : args);
+                object result = m.Invoke(b, takesArgs ? args : null);
                 if (result is IEnumerator routine && b.gameObject.activeInHierarchy) StartCoroutine(b, routine);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return true;
         }
 
-        private static MethodInfo FindMessage(Type type, string name, int argCount)
+        private static (MethodInfo, bool) FindMessage(Type type, string name, int argCount)
         {
-            if (messageCache.TryGetValue((type, name, argCount), out MethodInfo found)) return found;
-            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            if (messageCache.TryGetValue((type, name, argCount), out var found)) return found;
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && found.method == null; t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (m.Name != name) continue;
                     int n = m.GetParameters().Length;
-                    if (n == argCount || n == 0) { found = m; break; }
+                    if (n == argCount || n == 0) { found = (m, n > 0); break; }
                 }
-                if (found != null) break;
             }
             messageCache[(type, name, argCount)] = found;
             return found;
@@ -159,7 +158,7 @@ namespace StandIn
                 b.awoken = true;
                 if (b is MonoBehaviour mb) Send(mb, "Awake", Array.Empty<object>());
             }
-            bool shouldLive = active && b.enabled && !b.destroyed;
+            bool shouldLive = active && b.enabled;
             if (shouldLive && !b.live)
             {
                 b.live = true;
@@ -168,14 +167,16 @@ namespace StandIn
             }
             else if (!shouldLive && b.live)
             {
-                b.live = false;
-                b.EngineDisabled();
-                if (b is MonoBehaviour mb)
-                {
-                    Send(mb, "OnDisable", Array.Empty<object>());
-                    if (!active) coroutines.RemoveAll(c => c.owner == mb);
-                }
+                Disable(b);
+                if (!active && b is MonoBehaviour mb) coroutines.RemoveAll(c => c.owner == mb);
             }
+        }
+
+        private static void Disable(Behaviour b)
+        {
+            b.live = false;
+            b.EngineDisabled();
+            if (b is MonoBehaviour mb) Send(mb, "OnDisable", Array.Empty<object>());
         }
 
         internal static void RefreshHierarchy(GameObject go)
@@ -232,12 +233,7 @@ namespace StandIn
                 if (c is Transform) { DestroyNow(c.gameObject); return; }
                 if (c is Behaviour b)
                 {
-                    if (b.live)
-                    {
-                        b.live = false;
-                        b.EngineDisabled();
-                        if (b is MonoBehaviour mbd) Send(mbd, "OnDisable", Array.Empty<object>());
-                    }
+                    if (b.live) Disable(b);
                     if (b is MonoBehaviour mb)
                     {
                         coroutines.RemoveAll(co => co.owner == mb);
@@ -349,7 +345,7 @@ namespace StandIn
         }
 
         // ---------------- Instantiate's copy ----------------
-        internal static GameObject CloneGameObject(GameObject source, Transform parent, bool worldPositionStays, (Vector3 position, Quaternion rotation)? pose)
+        internal static GameObject CloneGameObject(GameObject source, Transform parent, (Vector3 position, Quaternion rotation)? pose)
         {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             List<(Component from, Component to)> pairs = new List<(Component, Component)>();
@@ -360,7 +356,7 @@ namespace StandIn
                 copy = CloneTree(source, map, pairs);
                 copy.name = source.name + "(Clone)";
                 foreach (var p in pairs) CopyFields(p.from, p.to, map);
-                if (parent != null) copy.transform.SetParent(parent, worldPositionStays);
+                if (parent != null) copy.transform.SetParent(parent, false);
                 if (pose.HasValue) { copy.transform.position = pose.Value.position; copy.transform.rotation = pose.Value.rotation; }
             }
             finally { EndDefer(); }
