@@ -36,6 +36,7 @@ namespace Host
                 case "axis": Input.SetAxis(arg, float.Parse(words[2], CultureInfo.InvariantCulture)); break;
                 case "click": Click(string.Join(" ", words, 1, words.Length - 1)); break;
                 case "screen": Screen(); break;
+                case "where": Where(string.Join(" ", words, 1, words.Length - 1)); break;
                 case "quit": Engine.quitRequested = true; break;
                 default: Console.WriteLine("unknown command: " + words[0]); break;
             }
@@ -46,6 +47,18 @@ namespace Host
             foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
                 if (b.gameObject.name == name && b.isActiveAndEnabled) { b.onClick.Invoke(); return; }
             Console.WriteLine("no active button " + name);
+        }
+
+        // Nothing is drawn: where a thing is, which way it points and, for a body, how fast it goes.
+        private static void Where(string name)
+        {
+            Transform found = Array.Find(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.gameObject.name == name);
+            if (found == null) { Console.WriteLine("no active object " + name); return; }
+            GameObject go = found.gameObject;
+            Vector3 p = go.transform.position, r = go.transform.eulerAngles;
+            Rigidbody body = go.GetComponent<Rigidbody>();
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0}: position ({1:F1}, {2:F1}, {3:F1}) rotation ({4:F0}, {5:F0}, {6:F0}){7}",
+                name, p.x, p.y, p.z, r.x, r.y, r.z, body == null ? "" : string.Format(CultureInfo.InvariantCulture, " speed {0:F1}", body.velocity.magnitude)));
         }
 
         private static void Screen()

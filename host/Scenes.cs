@@ -2,6 +2,7 @@
 // adds the game's components and sets the serialized fields that the code reads. Art (sprites, clips) is a blank placeholder.
 using System;
 using MelriVia;
+using Photon.Pun;
 using StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -11,7 +12,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public const int Boot = 0, LoadingScreen = 1, FirstMap = 2;
         public static readonly string[] mapNames = { "Desert", "Island", "Neighbourhood", "Training" };
@@ -32,8 +33,8 @@ namespace Host
             Engine.sceneBuilders.Add(Build_Loading_Screen);
             for (int i = 0; i < mapNames.Length; i++)
             {
-                string mapName = mapNames[i];
-                Engine.sceneBuilders.Add(() => new GameObject(mapName));
+                int mapIndex = i;
+                Engine.sceneBuilders.Add(() => Build_Level(mapIndex));
             }
         }
 
@@ -47,6 +48,7 @@ namespace Host
             GameObject game = Obj("Game");
             pelsara_Main_Game mainGame = game.AddComponent<pelsara_Main_Game>();
             mainGame.gameLevelsMP = new pelsara_Main_Game.game_level_info[0];
+            mainGame.uiPanelCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
             game.AddComponent<pelsara_GlobalVariables>();
             game.AddComponent<pelsara_Time>();
             game.AddComponent<pelsara_RCAC_Specific>().planeDuckingCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
@@ -72,6 +74,10 @@ namespace Host
             leaderboards.leaderBoardnames = new[] { "Time Trial", "Rings", "Bomb Drop", "Balloon Pop" };
             leaderboards.lowestScoreFirst = new[] { true, false, false, false };
             game.AddComponent<EventSystem>();
+            PhotonView gameView = game.AddComponent<PhotonView>();
+            gameView.ViewID = 1;
+            game.AddComponent<pelsara_MP_Networking_Photon>().photonView = gameView;
+            game.AddComponent<pelsara_MP_Networked_Player>().statTimes = new[] { 2f, 2f, 2f, 2f, 2f, 2f };
 
             // fading to black between scenes
             GameObject fader = Obj("Fade To Black");
@@ -109,6 +115,10 @@ namespace Host
             ui.defaultCamera = defaultCamera.AddComponent<Camera>();
             ui.UI_Windows = new GameObject[0];
             ui.UI_WindowsHeadset = new GameObject[0];
+            // the flaps on the HUD: the wing, and the flap that turns with the flaps' position
+            ui.imageWing = Images("Wing", uiObject.transform, 1)[0];
+            ui.imageFlap = Images("Flap", uiObject.transform, 1)[0];
+            ui.flapImage = (RectTransform)ui.imageFlap.transform;
             Text fpsText = Label("FPS", uiObject.transform, "");
             uiObject.AddComponent<pelsara_FPS>().mainText = fpsText;
             pelsara_RewardTokens rewardTokens = uiObject.AddComponent<pelsara_RewardTokens>();
@@ -283,6 +293,23 @@ namespace Host
             PELSARA_UI_InGame_Menu inGame = inGameObject.AddComponent<PELSARA_UI_InGame_Menu>();
             inGame.mainGameObject = inGameObject;
             inGame.mainUIPanel = Panel("In Game Menu Panel", inGameObject.transform, false);
+            panel = inGame.mainUIPanel.transform;
+            Button("Resume", panel, () => inGame.Button_Close());
+            Button("Restart", panel, inGame.Button_Restart);
+            Button("Game Options", panel, inGame.Button_Options);
+            Button("Game VR Options", panel, inGame.Button_VR_Options);
+            Button("Game Controls", panel, inGame.Button_Controls);
+            Button("Scores", panel, inGame.Button_Scores);
+            Button("Quit To Menu", panel, inGame.Button_Quit);
+            // layout 0 offline (no scores), layout 1 online
+            inGame.mainButtonLayout = inGameObject.AddComponent<pelsara_Button_Layout>();
+            inGame.mainButtonLayout.buttons = new pelsara_Button[panel.childCount];
+            for (int i = 0; i < panel.childCount; i++)
+            {
+                inGame.mainButtonLayout.buttons[i] = panel.GetChild(i).gameObject.AddComponent<pelsara_Button>();
+                inGame.mainButtonLayout.buttons[i].ButtonRootObject = panel.GetChild(i).gameObject;
+            }
+            inGame.mainButtonLayout.buttonLayouts = new[] { Layout(panel, "Scores"), Layout(panel, null) };
         }
 
         // ---- scene 1: the loading screen ----
@@ -380,6 +407,20 @@ namespace Host
             Toggle toggle = go.AddComponent<Toggle>();
             go.AddComponent<Button>().onClick.AddListener(onClick);
             return toggle;
+        }
+
+        // Every button of the panel enabled and shown, but the hidden one; navigation straight down the list.
+        private static pelsara_Data_Button_Layout Layout(Transform panel, string hidden)
+        {
+            pelsara_Data_Button_Layout layout = Asset<pelsara_Data_Button_Layout>(hidden == null ? "All Buttons" : "Without " + hidden);
+            layout.buttonConfig = new pelsara_Data_Button_Layout.button_data[panel.childCount];
+            for (int i = 0; i < panel.childCount; i++)
+                layout.buttonConfig[i] = new pelsara_Data_Button_Layout.button_data
+                {
+                    isEnabled = true, isVisible = panel.GetChild(i).name != hidden,
+                    Up = i - 1, Down = i + 1 < panel.childCount ? i + 1 : -1, Left = -1, Right = -1
+                };
+            return layout;
         }
 
         private static pelsara_Button_Handler Handler(GameObject window, Transform panel)

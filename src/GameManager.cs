@@ -709,6 +709,10 @@ public class GameManager : MonoBehaviour
         // resetting minimap values too.
         miniMapCamStartPosition = mainPlaneGameObject.transform.position;
         miniMapCamStartRotAngle = mainPlaneGameObject.transform.rotation.eulerAngles.y;
+
+        // the minimap follows the new plane
+        if (pelsara_MiniMap_Manager.instance != null)
+            pelsara_MiniMap_Manager.instance.Set_Main_Player(mainPlaneGameObject.transform);
     }//End Create_Plane
 
 

@@ -78,8 +78,11 @@ public class pelsara_Window_YesNo : MonoBehaviour
 		}
 	}
 
+	// the window is only active while its question is shown
 	private void Close_Window()
 	{
+		gameObject.SetActive(false);
+
 		if (cb_WindowCloses != null)
 		{
 			pelsara_UI.windowCloses closes = cb_WindowCloses;

@@ -127,7 +127,8 @@ namespace Tests
         {
             Game.Start();
             Assert.True(pelsara_Sounds_And_Music.instance.musicAudioSource.isPlaying);
-            Game.Type("click Options", "frames 2");
+            // (clicks closer than 0.2 s after the start make no sound)
+            Game.Type("frames 20", "click Options", "frames 2");
             Assert.True(pelsara_UI.instance.buttonSound.isPlaying);
 
             Game.Type("click Audio Options", "frames 2", "click Music Volume");

@@ -143,7 +143,7 @@ namespace StandIn
             c.owner = go;
             c.name = go.name;
             go.components.Add(c);
-            if (c is MonoBehaviour mb) behaviours.Add(mb);
+            if (c is MonoBehaviour mb) { behaviours.Add(mb); FillSerialized(mb, 0); }
             if (deferAwake > 0) pendingAwake.Add(c);
             else Wake(c);
         }
@@ -405,6 +405,27 @@ namespace StandIn
                     f.SetValue(to, MapValue(f.GetValue(from), map, 0));
                 }
             }
+        }
+
+        // Unity's serializer never leaves a serialized array, list, string or [Serializable] class null.
+        private static void FillSerialized(object target, int depth)
+        {
+            if (depth > 3) return;
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type ft = f.FieldType;
+                    if (!IsSerialized(f) || f.GetValue(target) != null || typeof(Object).IsAssignableFrom(ft)) continue;
+                    if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object value = Activator.CreateInstance(ft);
+                        f.SetValue(target, value);
+                        FillSerialized(value, depth + 1);
+                    }
+                }
         }
 
         private static bool IsSerialized(FieldInfo f)

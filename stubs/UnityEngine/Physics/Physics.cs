@@ -180,9 +180,9 @@ namespace UnityEngine
             {
                 if (k.seen) continue;
                 contacts.Remove(k);
-                if (!k.trigger) continue;
-                Tell(k.a, "OnTriggerExit", k.b);
-                Tell(k.b, "OnTriggerExit", k.a);
+                string message = k.trigger ? "OnTriggerExit" : "OnCollisionExit";
+                Tell(k.a, message, k.trigger ? k.b : new Collision(k.b));
+                Tell(k.b, message, k.trigger ? k.a : new Collision(k.a));
             }
         }
 
@@ -211,9 +211,8 @@ namespace UnityEngine
             if (contact != null)
             {
                 contact.seen = true;
-                if (!trigger) return;
-                Tell(a, "OnTriggerStay", b);
-                Tell(b, "OnTriggerStay", a);
+                Tell(a, trigger ? "OnTriggerStay" : "OnCollisionStay", trigger ? b : new Collision(b));
+                Tell(b, trigger ? "OnTriggerStay" : "OnCollisionStay", trigger ? a : new Collision(a));
                 return;
             }
             contacts.Add(new Contact { a = a, b = b, trigger = trigger, seen = true });

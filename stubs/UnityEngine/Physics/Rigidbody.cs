@@ -8,7 +8,7 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        private const float MaxAngularVelocity = 7f;
+        private const float MaxAngularVelocity = 7f, Friction = 0.6f;
 
         private Vector3 linearVelocity, spin, pendingVelocity, pendingSpin;
         private Vector3? movePosition;
@@ -79,11 +79,15 @@ namespace UnityEngine
             if (angle > 0f) transform.rotation = Quaternion.AngleAxis(angle, spin.normalized) * transform.rotation;
         }
 
+        // Stops the motion into the surface; friction then takes off as much sliding speed as the stopped speed times its coefficient.
         internal void PushOut(Vector3 normal, float depth)
         {
             transform.position += normal * depth;
             float into = Vector3.Dot(linearVelocity, normal);
-            if (into < 0f) linearVelocity -= normal * into;
+            if (into >= 0f) return;
+            linearVelocity -= normal * into;
+            float slide = linearVelocity.magnitude;
+            if (slide > 0f) linearVelocity *= Mathf.Max(0f, slide + Friction * into) / slide;
         }
     }
 }

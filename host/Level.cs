@@ -1,0 +1,246 @@
+// The level scenes: one builder shared by the maps (Desert, Island, Neighbourhood, Training), which differ in name and ID only.
+// A level holds the ground, the pilot and his cameras, the game manager with its planes, the plane selection, the take-off and
+// landing zones, the minimap and the HUD windows. Prefabs are kept under an inactive holder, as assets that are never in play.
+using MelriVia;
+using StandIn;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        // name, top speed (m/s) and lift (the wings carry the plane from sqrt(9.81 / lift) m/s)
+        public static readonly string[] planeNames = { "Trainer", "Racer", "Glider" };
+        private static readonly float[] planeTopSpeeds = { 20f, 50f, 15f }, planeLift = { 0.07f, 0.012f, 0.1f };
+
+        private static Transform prefabs;
+
+        private static void Build_Level(int mapIndex)
+        {
+            prefabs = Obj("Prefabs").transform;
+            prefabs.gameObject.SetActive(false);
+
+            // the ground, and the spawn point on the runway
+            GameObject ground = Obj("Ground");
+            ground.tag = pelsara_Strings.terrainTag;
+            ground.transform.position = new Vector3(0f, -0.5f, 0f);
+            ground.AddComponent<BoxCollider>().size = new Vector3(4000f, 1f, 4000f);
+            GameObject spawn = Obj("Spawn Point");
+            spawn.tag = pelsara_Strings.spawnTag;
+            spawn.transform.position = new Vector3(0f, 0.3f, 0f);
+            spawn.AddComponent<pelsara_Spawn_Point>();
+
+            // the pilot on the ground, a few steps behind the spawn point, and his view
+            GameObject mainPlayerObject = Obj("Main Player");
+            mainPlayerObject.transform.position = new Vector3(-4f, 0f, -6f);
+            pelsara_MainPlayer mainPlayer = mainPlayerObject.AddComponent<pelsara_MainPlayer>();
+            mainPlayer.mainGameObject = mainPlayerObject;
+            mainPlayer.mainCameraRoot = Obj("Player Camera", mainPlayerObject.transform);
+            mainPlayer.mainCameraRoot.transform.localPosition = new Vector3(0f, 1.7f, 0f);
+            mainPlayer.mainCamera = mainPlayer.mainCameraRoot.AddComponent<Camera>();
+            mainPlayer.uiCamera = Obj("UI Camera", mainPlayerObject.transform).AddComponent<Camera>();
+            mainPlayer.audioVoiceOver = mainPlayerObject.AddComponent<AudioSource>();
+            GameObject pilot = Obj("Pilot", mainPlayerObject.transform);
+            PlayerObjectController pilotController = pilot.AddComponent<PlayerObjectController>();
+            pilotController.mainTransform = pilot.transform;
+            pilotController.playerObjects = new[] { Model("Pilot Model", pilot.transform) };
+            pilotController.playerObjects[0].AddComponent<pelsara_Renderer_List>();
+
+            // the planes: what flies, the carousel's models and the catalogue's static models
+            GameManager gameManager = Obj("Game Manager").AddComponent<GameManager>();
+            gameManager.mainSound = gameManager.gameObject.AddComponent<AudioSource>();
+            gameManager.mainSound.clip = Clip("Crash", 1f);
+            gameManager.hiddenItemSound = gameManager.gameObject.AddComponent<AudioSource>();
+            gameManager.offlineGameModeType = Asset<pelsara_Data_Online_Game>("Single Player");
+            gameManager.offlineGameModeType.typeOfMatch = pelsara_Data_Online_Game.Online_Game_Type.SinglePlayer;
+            gameManager.planePrefabs = new GameObject[planeNames.Length];
+            pelsara_Plane_Manager planeManager = gameManager.gameObject.AddComponent<pelsara_Plane_Manager>();
+            planeManager.planes = new pelsara_Plane_Manager.Plane_Info[planeNames.Length];
+            GameObject selectionObject = Obj("Plane Selection");
+            pelsara_PlaneSelectionUI selection = selectionObject.AddComponent<pelsara_PlaneSelectionUI>();
+            selection.planePrefabs = new GameObject[planeNames.Length];
+            for (int i = 0; i < planeNames.Length; i++)
+            {
+                gameManager.planePrefabs[i] = Plane_Prefab(planeNames[i], planeTopSpeeds[i], planeLift[i]);
+                planeManager.planes[i] = new pelsara_Plane_Manager.Plane_Info { staticModel = Model(planeNames[i] + " Model", prefabs) };
+                GameObject carouselModel = Model(planeNames[i] + " Carousel", prefabs);
+                carouselModel.AddComponent<pelsara_PlaneSelect_Plane>().mainTransform = carouselModel.transform;
+                selection.planePrefabs[i] = carouselModel;
+            }
+
+            // cameras (started after the game manager, which they tell of each change): the pilot's view (slot 0, filled in from the main player) and the plane's chase camera (slot 1, the plane's own once it flies)
+            pelsara_Camera_Controller cameras = Obj("Camera Controller").AddComponent<pelsara_Camera_Controller>();
+            cameras.startingCamera = 0;
+            cameras.cameraList = new[] { null, Obj("Chase Camera").AddComponent<Camera>().gameObject };
+            cameras.cameraType = new[] { pelsara_Camera_Controller.CAMERA_TYPE_PLAYER, pelsara_Camera_Controller.CAMERA_TYPE_AIRPLANE };
+            Set(cameras, "additionalFollowNullLerp", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
+
+            // the plane selection carousel, in front of the pilot's view
+            selection.root = Obj("Carousel", selectionObject.transform).transform;
+            selection.rootRotate = Obj("Carousel Turntable", selection.root).transform;
+            selection.mainCamera = mainPlayer.mainCameraRoot.transform;
+            selection.lockedSprite = Obj("Locked", selection.root).transform;
+            selection.mainAudio = selectionObject.AddComponent<AudioSource>();
+            selection.buttonPC = Obj("Button PC", selection.root).AddComponent<SpriteRenderer>();
+            selection.buttonPS4 = Obj("Button PS4", selection.root).AddComponent<SpriteRenderer>();
+            selection.buttonPS5 = Obj("Button PS5", selection.root).AddComponent<SpriteRenderer>();
+            selection.buttonRift = Obj("Button Rift", selection.root).AddComponent<SpriteRenderer>();
+            selection.mpAbility = Obj("Ability", selection.root).AddComponent<SpriteRenderer>();
+            selection.mpAbilityTextBackground = Obj("Ability Text Background", selection.root).AddComponent<SpriteRenderer>();
+            selection.mpAbilityIconBackground = Obj("Ability Icon Background", selection.root).AddComponent<SpriteRenderer>();
+            selection.mainText = Label3D("Plane Info", selection.root, "");
+            selection.tokenMessage1 = Label3D("Token Message 1", selection.root, "Unlock with combat tokens:");
+            selection.tokenMessage2 = Label3D("Token Message 2", selection.root, "Your combat tokens:");
+            selection.combatTokenCost = Label3D("Combat Token Cost", selection.root, "");
+            selection.currentCombatTokens = Label3D("Current Combat Tokens", selection.root, "");
+
+            Obj("Plane Preview", mainPlayerObject.transform).AddComponent<pelsara_Object_Preview>();
+            pelsara_Scene_Info sceneInfo = Obj("Scene Info").AddComponent<pelsara_Scene_Info>();
+            sceneInfo.sceneInfo.ID = mapIndex;
+            sceneInfo.sceneInfo.leaderBoards = new[] { 0, 1, 2, 3 };
+
+            // free flight: leave the zone round the spawn point, and land on the runway ahead
+            Zone("Takeoff Zone", new Vector3(0f, 5f, 0f), new Vector3(20f, 10f, 20f)).AddComponent<pelsara_Takeoff_Trigger>();
+            Zone("Landing Zone", new Vector3(0f, 3f, 150f), new Vector3(400f, 6f, 600f)).AddComponent<pelsara_Landing_Trigger>();
+
+            Obj("Race Course").AddComponent<pelsara_RaceCourse>().rings = new GameObject[0];
+
+            // multiplayer parts that the offline spawn goes through
+            pelsara_RCAC_MP rcacMP = Obj("RCAC MP").AddComponent<pelsara_RCAC_MP>();
+            rcacMP.planePrefabs = gameManager.planePrefabs;
+            rcacMP.smokePrefab = Prefab("Smoke");
+            rcacMP.smokePrefab.AddComponent<ParticleSystem>();
+            pelsara_Projectile_Rocket rocket = Projectile<pelsara_Projectile_Rocket>("Rocket");
+            rocket.mainRigidbody = rocket.GetComponent<Rigidbody>();
+            rocket.mainRenders = rocket.GetComponentsInChildren<Renderer>();
+            rcacMP.rocketPrefab = rocket.gameObject;
+            rcacMP.explosionPrefab = Prefab("Explosion");
+            rcacMP.explosionPrefab.AddComponent<pelsara_Explosion_Pool_Item>().mainParticles = rcacMP.explosionPrefab.AddComponent<ParticleSystem>();
+            pelsara_Projectile_Bomb bomb = Projectile<pelsara_Projectile_Bomb>("Bomb");
+            bomb.mainRigidbody = bomb.GetComponent<Rigidbody>();
+            bomb.mainRenders = bomb.GetComponentsInChildren<Renderer>();
+            rcacMP.bombPrefab = bomb.gameObject;
+
+            Build_Minimap();
+            Build_HUD();
+        }
+
+        private static void Build_Minimap()
+        {
+            pelsara_MiniMap_Manager map = Obj("Minimap").AddComponent<pelsara_MiniMap_Manager>();
+            map.mapCamTransform = Obj("Map Camera", map.transform).transform;
+            map.mapCamTransform.position = new Vector3(0f, 100f, 0f);
+            map.mapCamCamera = map.mapCamTransform.gameObject.AddComponent<Camera>();
+            map.mapCamCamera.orthographicSize = 60f;
+            map.playerMapBlip = new pelsara_MiniMap_Manager.MapObject { active = true, blipTransform = Obj("Player Blip", map.transform).transform };
+            map.blipPrefabs = new GameObject[4];
+            for (int i = 0; i < map.blipPrefabs.Length; i++)
+                map.blipPrefabs[i] = Model("Blip " + i, prefabs);
+        }
+
+        private static void Build_HUD()
+        {
+            Transform hud = Obj("HUD").transform;
+            GameObject hiddenItemObject = Obj("Hidden Item Window", hud);
+            pelsara_Window_HiddenItem hiddenItem = hiddenItemObject.AddComponent<pelsara_Window_HiddenItem>();
+            hiddenItem.mainPanelScript = Panel("Hidden Item Panel", hiddenItemObject.transform, false);
+            hiddenItem.mainText = LabelUGUI("Hidden Item Text", hiddenItem.mainPanelScript.transform, "");
+            hiddenItem.mainAudio = hiddenItemObject.AddComponent<AudioSource>();
+            hiddenItem.mainAudioClip = Clip("Hidden Item", 1f);
+
+            CanvasTextNotification notification = Obj("Notification", hud).AddComponent<CanvasTextNotification>();
+            notification.mainText = Label("Notification Text", notification.transform, "");
+            notification.mainImage = Images("Notification Image", notification.transform, 1)[0];
+        }
+
+        // A plane that flies: body, wings, the model with its propeller, the hood and the chase camera.
+        private static GameObject Plane_Prefab(string name, float topSpeed, float lift)
+        {
+            GameObject plane = Prefab(name);
+            Rigidbody body = plane.AddComponent<Rigidbody>();
+            body.drag = 0.1f;
+            body.angularDrag = 1f;
+            BoxCollider fuselage = plane.AddComponent<BoxCollider>();
+            fuselage.size = new Vector3(0.3f, 0.3f, 1.4f);
+            BoxCollider wings = Obj("Wings", plane.transform).AddComponent<BoxCollider>();
+            wings.size = new Vector3(1.6f, 0.05f, 0.3f);
+            Unity_AirplanePhysics physics = plane.AddComponent<Unity_AirplanePhysics>();
+            physics.m_Rigidbody = body;
+            physics.TopSpeed = topSpeed;
+            Set(physics, "liftFactor", lift);
+            plane.AddComponent<Unity_AeroplaneUserControl4Axis>();
+            pelsara_Vehicle_Airplane airplane = plane.AddComponent<pelsara_Vehicle_Airplane>();
+            airplane.mainTransform = plane.transform;
+            GameObject model = Model("Model", plane.transform);
+            airplane.mainRenderList = plane.AddComponent<pelsara_Renderer_List>();
+            airplane.planeHood = Obj("Hood", plane.transform).transform;
+            airplane.planeHood.localPosition = new Vector3(0f, 0.2f, 0.3f);
+            airplane.engineAudio = plane.AddComponent<AudioSource>();
+            airplane.engineAudio.clip = Clip("Engine", 2f);
+            airplane.engineAudio.loop = true;
+            airplane.planeCameraGameObject = Obj("Plane Camera", plane.transform);
+            airplane.planeCameraGameObject.transform.localPosition = new Vector3(0f, 1f, -4f);
+            airplane.planeCamera = airplane.planeCameraGameObject.AddComponent<Camera>();
+            airplane.crossHairSprite = Obj("Cross Hair", airplane.planeCameraGameObject.transform).AddComponent<SpriteRenderer>();
+            Unity_AeroplanePropellerAnimator propeller = plane.AddComponent<Unity_AeroplanePropellerAnimator>();
+            Set(propeller, "m_PropellorModel", Model("Propeller", model.transform).transform);
+            return plane;
+        }
+
+        private static GameObject Prefab(string name) { return Obj(name, prefabs); }
+
+        // A projectile of the multiplayer pools: a body with its model, collider and ammunition.
+        private static T Projectile<T>(string name) where T : pelsara_Projectile
+        {
+            GameObject go = Model(name, prefabs);
+            go.AddComponent<Rigidbody>();
+            go.AddComponent<SphereCollider>().isTrigger = true;
+            T projectile = go.AddComponent<T>();
+            projectile.mainProjectileScript = projectile;
+            projectile.mainTransform = go.transform;
+            projectile.mainGameObject = go;
+            projectile.mainCollider = go.GetComponent<Collider>();
+            projectile.mainAmmo = Asset<MelriVia.pelsara_Data_Ammo_Item>(name + " Ammo");
+            return projectile;
+        }
+
+        private static GameObject Model(string name, Transform parent)
+        {
+            GameObject model = Obj(name, parent);
+            model.AddComponent<MeshRenderer>();
+            return model;
+        }
+
+        private static GameObject Zone(string name, Vector3 center, Vector3 size)
+        {
+            GameObject zone = Obj(name);
+            zone.transform.position = center;
+            BoxCollider box = zone.AddComponent<BoxCollider>();
+            box.size = size;
+            box.isTrigger = true;
+            return zone;
+        }
+
+        private static TextMeshPro Label3D(string name, Transform parent, string text)
+        {
+            TextMeshPro label = Obj(name, parent).AddComponent<TextMeshPro>();
+            label.text = text;
+            return label;
+        }
+
+        private static TextMeshProUGUI LabelUGUI(string name, Transform parent, string text)
+        {
+            TextMeshProUGUI label = Obj(name, parent).AddComponent<TextMeshProUGUI>();
+            label.text = text;
+            return label;
+        }
+
+        // A private [SerializeField] of a component, as the scene file would set it.
+        private static void Set(object component, string field, object value)
+        {
+            component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(component, value);
+        }
+    }
+}
