@@ -34,6 +34,7 @@ namespace Host
 
             // the pilot on the ground, a few steps behind the spawn point, and his view
             GameObject mainPlayerObject = Obj("Main Player");
+            mainPlayerObject.tag = "Player";
             mainPlayerObject.transform.position = new Vector3(-4f, 0f, -6f);
             pelsara_MainPlayer mainPlayer = mainPlayerObject.AddComponent<pelsara_MainPlayer>();
             mainPlayer.mainGameObject = mainPlayerObject;
@@ -42,6 +43,7 @@ namespace Host
             mainPlayer.mainCamera = mainPlayer.mainCameraRoot.AddComponent<Camera>();
             mainPlayer.uiCamera = Obj("UI Camera", mainPlayerObject.transform).AddComponent<Camera>();
             mainPlayer.audioVoiceOver = mainPlayerObject.AddComponent<AudioSource>();
+            mainPlayerObject.AddComponent<pelsara_VoiceOver>().mainAudio = mainPlayer.audioVoiceOver;
             GameObject pilot = Obj("Pilot", mainPlayerObject.transform);
             PlayerObjectController pilotController = pilot.AddComponent<PlayerObjectController>();
             pilotController.mainTransform = pilot.transform;
@@ -105,8 +107,6 @@ namespace Host
             Zone("Takeoff Zone", new Vector3(0f, 5f, 0f), new Vector3(20f, 10f, 20f)).AddComponent<pelsara_Takeoff_Trigger>();
             Zone("Landing Zone", new Vector3(0f, 3f, 150f), new Vector3(400f, 6f, 600f)).AddComponent<pelsara_Landing_Trigger>();
 
-            Obj("Race Course").AddComponent<pelsara_RaceCourse>().rings = new GameObject[0];
-
             // multiplayer parts that the offline spawn goes through
             pelsara_RCAC_MP rcacMP = Obj("RCAC MP").AddComponent<pelsara_RCAC_MP>();
             rcacMP.planePrefabs = gameManager.planePrefabs;
@@ -124,7 +124,41 @@ namespace Host
             rcacMP.bombPrefab = bomb.gameObject;
 
             Build_Minimap();
-            Build_HUD();
+            Transform hud = Build_HUD();
+            Build_Hidden_Items(mapIndex);
+
+            // the modes: each controller switches itself off unless its mode was chosen in the play menu
+            Build_Ring_Course();
+            Build_Time_Trial(hud);
+            Build_Rings_Mode(hud);
+            Build_Balloon_Pop(hud);
+            Build_Bomb_Drop(hud);
+            Build_Tutorial(hud);
+        }
+
+        // the collectibles of each map (the play menu counts 4 on the Desert, 5 on the Island, 4 in the Neighbourhood)
+        private static readonly int[] hiddenItemCounts = { 4, 5, 4, 0 };
+        private static readonly Vector3[] hiddenItemPlaces = { new Vector3(0f, 24f, 84f), new Vector3(120f, 30f, 200f), new Vector3(-120f, 30f, 200f), new Vector3(0f, 40f, 320f), new Vector3(200f, 20f, 0f) };
+
+        private static void Build_Hidden_Items(int mapIndex)
+        {
+            pelsara_HiddenItemManager manager = Obj("Hidden Items").AddComponent<pelsara_HiddenItemManager>();
+            manager.foundAudio = Clip("Item Found", 1f);
+            manager.hiddenItems = new pelsara_HiddenItem[hiddenItemCounts[mapIndex]];
+            for (int i = 0; i < manager.hiddenItems.Length; i++)
+            {
+                GameObject itemObject = Model("Hidden Item " + (i + 1), manager.transform);
+                itemObject.transform.position = hiddenItemPlaces[i];
+                SphereCollider sphere = itemObject.AddComponent<SphereCollider>();
+                sphere.radius = 3f;
+                sphere.isTrigger = true;
+                pelsara_HiddenItem item = itemObject.AddComponent<pelsara_HiddenItem>();
+                item.thisScript = item;
+                item.mainCollider = sphere;
+                item.mainRenderers = itemObject.GetComponents<Renderer>();
+                item.foundParticles = itemObject.AddComponent<ParticleSystem>();
+                manager.hiddenItems[i] = item;
+            }
         }
 
         private static void Build_Minimap()
@@ -140,9 +174,12 @@ namespace Host
                 map.blipPrefabs[i] = Model("Blip " + i, prefabs);
         }
 
-        private static void Build_HUD()
+        // The level's HUD, tagged "UI": the modes put their own UI under it.
+        private static Transform Build_HUD()
         {
-            Transform hud = Obj("HUD").transform;
+            GameObject hudObject = Obj("HUD");
+            hudObject.tag = "UI";
+            Transform hud = hudObject.transform;
             GameObject hiddenItemObject = Obj("Hidden Item Window", hud);
             pelsara_Window_HiddenItem hiddenItem = hiddenItemObject.AddComponent<pelsara_Window_HiddenItem>();
             hiddenItem.mainPanelScript = Panel("Hidden Item Panel", hiddenItemObject.transform, false);
@@ -153,6 +190,28 @@ namespace Host
             CanvasTextNotification notification = Obj("Notification", hud).AddComponent<CanvasTextNotification>();
             notification.mainText = Label("Notification Text", notification.transform, "");
             notification.mainImage = Images("Notification Image", notification.transform, 1)[0];
+
+            GameObject pointsObject = Obj("Points Window", hud);
+            pelsara_Window_Points points = pointsObject.AddComponent<pelsara_Window_Points>();
+            points.mainPanelScript = Panel("Points Panel", pointsObject.transform, false);
+            points.mainText = LabelUGUI("Points Earned", points.mainPanelScript.transform, "");
+            points.mainAudio = pointsObject.AddComponent<AudioSource>();
+            points.mainAudioClip = Clip("Points", 1f);
+
+            GameObject tokenObject = Obj("New Token Window", hud);
+            pelsara_Window_NewToken token = tokenObject.AddComponent<pelsara_Window_NewToken>();
+            token.mainPanelScript = Panel("New Token Panel", tokenObject.transform, false);
+            LabelUGUI("New Token", token.mainPanelScript.transform, "New Token Earned!");
+            token.mainAudio = tokenObject.AddComponent<AudioSource>();
+            token.mainAudioClip = Clip("Token", 1f);
+
+            // stars, one a requirement met: time trial in seconds (the best first), the others in points (the least first)
+            pelsara_Stars stars = Obj("Stars", hud).AddComponent<pelsara_Stars>();
+            stars.trialRequirements = new System.Collections.Generic.List<float> { 60f, 90f, 120f };
+            stars.ringsRequirements = new System.Collections.Generic.List<float> { 1000f, 2000f, 3000f };
+            stars.balloonRequirements = new System.Collections.Generic.List<float> { 1000f, 2000f, 3000f };
+            stars.bombRequirements = new System.Collections.Generic.List<float> { 1000f, 2000f, 3000f };
+            return hud;
         }
 
         // A plane that flies: body, wings, the model with its propeller, the hood and the chase camera.

@@ -102,9 +102,11 @@ namespace Tests
             Assert.True(GameManager.instance.TakeoffSuccessfully);
 
             // hold the nose down a little while it flies on, then cut the engine and glide down onto the runway
-            Game.Type("axis Vertical 0.15", "frames 720", "axis Vertical 0", "hold LeftControl", "frames 1200");
+            Game.Type("axis Vertical 0.15", "frames 720");
+            int points = pelsara_GlobalVariables.rewardPoints;
+            Game.Type("axis Vertical 0", "hold LeftControl", "frames 1200");
             Assert.True(GameManager.instance.LandedSuccessfully);
-            Assert.Equal(100, pelsara_GlobalVariables.rewardPoints);
+            Assert.Equal(points + 100, pelsara_GlobalVariables.rewardPoints);
 
             // into the ground nose first
             Game.Type("release LeftControl", "key Backspace", "frames 30");
