@@ -227,13 +227,11 @@ public class CourseGenerator : MonoBehaviour
         int e = rings.Length - 1;
         float timeAdvance = 1.0f / e;
         float timeTracker = timeAdvance;
-        Vector3 underGroundPosition = new Vector3(0, 200, 0);
         while (timeTracker < 1 && i < e)
         {
             newRing = rings[i++];
             newRing.transform.position = courseCurve.Evaluate(timeTracker);
             newRing.transform.rotation = Quaternion.LookRotation(courseCurve.GetForwardAtEvaluationTime(timeTracker), Vector3.up);
-            newRing.transform.position += underGroundPosition;
             newRing.transform.parent = transform;
             timeTracker += timeAdvance;
         }

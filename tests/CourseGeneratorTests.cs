@@ -41,11 +41,11 @@ namespace Tests
             generator.lastRing = generator.rings[generator.rings.Length - 1];
             generator.lastRing.transform.position = new Vector3(0f, 5f, 300f);
             generator.lastRingHandlePos = new Vector3(0f, 0f, -30f);
-            // the reach of the key points (maxCoursePointDistance aside, maxCoursePointHeight up) and the 200 m the rings are lifted by
+            // the reach of the key points (maxCoursePointDistance aside, maxCoursePointHeight up)
             generator.generationBounds = tool.AddComponent<BoxCollider>();
             generator.generationBounds.isTrigger = true;
-            generator.generationBounds.center = new Vector3(0f, 130f, 150f);
-            generator.generationBounds.size = new Vector3(200f, 260f, 400f);
+            generator.generationBounds.center = new Vector3(0f, 30f, 150f);
+            generator.generationBounds.size = new Vector3(200f, 60f, 400f);
             tool.SetActive(true);
 
             Assert.True(generator.BuildCourse());
