@@ -234,14 +234,14 @@ public class pelsara_BallonModeController : MonoBehaviour {
         }
 
         pelsara_BallonPhysics.instances.Clear();
-        if (pelsara_GlobalVariables.gameMode != pelsara_GlobalVariables.RCAC_GameMode.gameModeBalloonPop) {
-            if (spawner != null) {
-                StopCoroutine(spawner);
-            }
+        if (spawner != null) {
+            StopCoroutine(spawner);
+        }
 
-            if (spawnerRare != null) {
-                StopCoroutine(spawnerRare);
-            }
+        if (spawnerRare != null) {
+            StopCoroutine(spawnerRare);
+        }
+        if (pelsara_GlobalVariables.gameMode != pelsara_GlobalVariables.RCAC_GameMode.gameModeBalloonPop) {
             enabled = false;
             return;
         }
