@@ -72,13 +72,6 @@ namespace Host
                 selection.planePrefabs[i] = carouselModel;
             }
 
-            // cameras (started after the game manager, which they tell of each change): the pilot's view (slot 0, filled in from the main player) and the plane's chase camera (slot 1, the plane's own once it flies)
-            pelsara_Camera_Controller cameras = Obj("Camera Controller").AddComponent<pelsara_Camera_Controller>();
-            cameras.startingCamera = 0;
-            cameras.cameraList = new[] { null, Obj("Chase Camera").AddComponent<Camera>().gameObject };
-            cameras.cameraType = new[] { pelsara_Camera_Controller.CAMERA_TYPE_PLAYER, pelsara_Camera_Controller.CAMERA_TYPE_AIRPLANE };
-            Set(cameras, "additionalFollowNullLerp", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
-
             // the plane selection carousel, in front of the pilot's view
             selection.root = Obj("Carousel", selectionObject.transform).transform;
             selection.rootRotate = Obj("Carousel Turntable", selection.root).transform;
@@ -134,6 +127,14 @@ namespace Host
             Build_Balloon_Pop(hud);
             Build_Bomb_Drop(hud);
             Build_Tutorial(hud);
+
+            // cameras: the pilot's view (slot 0, filled in from the main player) and the plane's chase camera (slot 1, the plane's own
+            // once it flies); started after the game manager, which they tell of each change, and updated after the modes, which read B first
+            pelsara_Camera_Controller cameras = Obj("Camera Controller").AddComponent<pelsara_Camera_Controller>();
+            cameras.startingCamera = 0;
+            cameras.cameraList = new[] { null, Obj("Chase Camera").AddComponent<Camera>().gameObject };
+            cameras.cameraType = new[] { pelsara_Camera_Controller.CAMERA_TYPE_PLAYER, pelsara_Camera_Controller.CAMERA_TYPE_AIRPLANE };
+            Set(cameras, "additionalFollowNullLerp", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
         }
 
         // the collectibles of each map (the play menu counts 4 on the Desert, 5 on the Island, 4 in the Neighbourhood)

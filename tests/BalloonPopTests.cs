@@ -4,11 +4,8 @@ using Xunit;
 namespace Tests
 {
     // The balloon pop mode on the Desert map: warm-up, balloons round the pilot, popping them, the round's end and the results.
-    public class BalloonPopTests : System.IDisposable
+    public class BalloonPopTests
     {
-        // the game mode outlives a test's game: the tests after these fly free again
-        public void Dispose() { pelsara_GlobalVariables.gameMode = pelsara_GlobalVariables.RCAC_GameMode.gameModeFreeFlight; }
-
         // the play menu's Balloon Pop on the Desert map, and the Trainer spawned
         private static void Start_Round()
         {

@@ -21,8 +21,10 @@ namespace Tests
             Engine.Reset();
             if (freshSettings && Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
             Environment.SetEnvironmentVariable("RCAC_DATA_PATH", dataPath);
-            // a new run of the game loads its settings on the first frames
+            // a new run of the game loads its settings on the first frames, in free flight
             pelsara_GlobalVariables.needToLoadSettings = true;
+            pelsara_GlobalVariables.gameMode = pelsara_GlobalVariables.RCAC_GameMode.gameModeFreeFlight;
+            MelriVia.pelsara_Time.realTimeSinceStartUp = 0f;
             Host.Scenes.Register();
             Engine.sceneBuilders.AddRange(extraScenes);
             Engine.Boot();
