@@ -553,6 +553,8 @@ public class pelsara_Tutorial : MonoBehaviour
 
         pelsara_TutorialModeUI.instance.score.text = points.ToString();
 
+        Instantiate(resetBarrierPrefab); // flying into the barrier puts the plane back (pelsara_TutorialBarrier)
+
         pelsara_PlaneSelectionUI.Select_Plane_Manually(0);
     }
 
