@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -6,11 +5,8 @@ using Xunit;
 namespace Tests
 {
     // The tutorial on the Desert map: its steps with their voice-over and score, and the mistakes that put the plane back.
-    public class TutorialTests : IDisposable
+    public class TutorialTests
     {
-        // the mode chosen in the play menu is static: the tests after these start in free flight, as a new run of the game does
-        public void Dispose() { pelsara_GlobalVariables.gameMode = pelsara_GlobalVariables.RCAC_GameMode.gameModeFreeFlight; }
-
         // Tutorial in the play menu (second column, third row): the tutorial spawns the trainer itself
         private static Rigidbody Start_Tutorial()
         {

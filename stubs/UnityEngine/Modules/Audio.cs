@@ -34,7 +34,8 @@ namespace UnityEngine
         private bool playing;
         private double endTime;
 
-        public bool isPlaying { get { return playing && isActiveAndEnabled && (loop || Time.timeAsDouble < endTime); } }
+        // the mixer plays a frame behind the game's clock: a sound is still heard in the frame its time runs out
+        public bool isPlaying { get { return playing && isActiveAndEnabled && (loop || Time.timeAsDouble < endTime + Time.deltaTime); } }
 
         public void Play()
         {
