@@ -83,6 +83,13 @@ public class pelsara_BombDropTarget : MonoBehaviour
         for (byte i = 0; i < numRenders; ++i)
             renderers[i].enabled = false;
         isVisible = false;
+
+        //take it off the map...
+        if (miniMapIconIndex > -1)
+        {
+            pelsara_MiniMap_Manager.instance.Remove_Item_From_Map(miniMapIconIndex);
+            miniMapIconIndex = -1;
+        }
     }
 
     /// <summary>
