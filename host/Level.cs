@@ -41,6 +41,7 @@ namespace Host
             mainPlayer.mainCameraRoot = Obj("Player Camera", mainPlayerObject.transform);
             mainPlayer.mainCameraRoot.transform.localPosition = new Vector3(0f, 1.7f, 0f);
             mainPlayer.mainCamera = mainPlayer.mainCameraRoot.AddComponent<Camera>();
+            mainPlayer.mainCameraRoot.tag = "MainCamera";
             mainPlayer.uiCamera = Obj("UI Camera", mainPlayerObject.transform).AddComponent<Camera>();
             mainPlayer.audioVoiceOver = mainPlayerObject.AddComponent<AudioSource>();
             mainPlayerObject.AddComponent<pelsara_VoiceOver>().mainAudio = mainPlayer.audioVoiceOver;
@@ -133,6 +134,7 @@ namespace Host
             pelsara_Camera_Controller cameras = Obj("Camera Controller").AddComponent<pelsara_Camera_Controller>();
             cameras.startingCamera = 0;
             cameras.cameraList = new[] { null, Obj("Chase Camera").AddComponent<Camera>().gameObject };
+            cameras.cameraList[1].tag = "MainCamera";
             cameras.cameraType = new[] { pelsara_Camera_Controller.CAMERA_TYPE_PLAYER, pelsara_Camera_Controller.CAMERA_TYPE_AIRPLANE };
             Set(cameras, "additionalFollowNullLerp", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
         }
@@ -242,8 +244,11 @@ namespace Host
             airplane.engineAudio.loop = true;
             airplane.planeCameraGameObject = Obj("Plane Camera", plane.transform);
             airplane.planeCameraGameObject.transform.localPosition = new Vector3(0f, 1f, -4f);
+            airplane.planeCameraGameObject.tag = "MainCamera";
             airplane.planeCamera = airplane.planeCameraGameObject.AddComponent<Camera>();
             airplane.crossHairSprite = Obj("Cross Hair", airplane.planeCameraGameObject.transform).AddComponent<SpriteRenderer>();
+            airplane.bombMount = Obj("Bomb Mount", plane.transform).transform;
+            airplane.bombMount.localPosition = new Vector3(0f, -0.3f, 0f);
             Unity_AeroplanePropellerAnimator propeller = plane.AddComponent<Unity_AeroplanePropellerAnimator>();
             Set(propeller, "m_PropellorModel", Model("Propeller", model.transform).transform);
             return plane;
@@ -277,6 +282,7 @@ namespace Host
         {
             GameObject zone = Obj(name);
             zone.transform.position = center;
+            zone.layer = 2; // Ignore Raycast: the modes look for the ground under it
             BoxCollider box = zone.AddComponent<BoxCollider>();
             box.size = size;
             box.isTrigger = true;

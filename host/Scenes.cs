@@ -14,22 +14,27 @@ namespace Host
 {
     public static partial class Scenes
     {
-        public const int Boot = 0, LoadingScreen = 1, FirstMap = 2;
+        public const int Boot = 0, MainMenu = 1, LoadingScreen = 2, FirstMap = 3;
         public static readonly string[] mapNames = { "Desert", "Island", "Neighbourhood", "Training" };
 
         // ---- data assets ----
-        public static pelsara_Data_Scene sceneBoot, sceneLoadingScreen;
+        public static pelsara_Data_Scene sceneBoot, sceneMainMenu, sceneLoadingScreen;
 
         public static void Register()
         {
-            sceneBoot = Asset<pelsara_Data_Scene>("Main Menu");
+            sceneBoot = Asset<pelsara_Data_Scene>("Boot");
             sceneBoot.sceneIndex = Boot;
             sceneBoot.sceneType = pelsara_Data_Scene.scene_type.mainMenu;
+            sceneMainMenu = Asset<pelsara_Data_Scene>("Main Menu");
+            sceneMainMenu.sceneIndex = MainMenu;
+            sceneMainMenu.sceneType = pelsara_Data_Scene.scene_type.mainMenu;
             sceneLoadingScreen = Asset<pelsara_Data_Scene>("Loading Screen");
             sceneLoadingScreen.sceneIndex = LoadingScreen;
             sceneLoadingScreen.sceneType = pelsara_Data_Scene.scene_type.loadingScreen;
 
             Engine.sceneBuilders.Add(Build_Boot);
+            // the game comes back to the main menu here: the boot scene's managers and menus live on, kept across scenes
+            Engine.sceneBuilders.Add(() => Obj("Main Menu Scene"));
             Engine.sceneBuilders.Add(Build_Loading_Screen);
             for (int i = 0; i < mapNames.Length; i++)
             {
@@ -42,7 +47,7 @@ namespace Host
         private static void Build_Boot()
         {
             pelsara_Manager_Scene sceneManager = Obj("Scene Manager").AddComponent<pelsara_Manager_Scene>();
-            sceneManager.gameScenes = new[] { sceneBoot, sceneLoadingScreen };
+            sceneManager.gameScenes = new[] { sceneMainMenu, sceneBoot, sceneLoadingScreen };
 
             // the game's persistent managers
             GameObject game = Obj("Game");
@@ -108,7 +113,7 @@ namespace Host
             ui.gameSounds = new[] { Clip("Window Closes", 0.2f) };
             ui.rankSprites = new[] { Sprite() };
             ui.scene_Initial = sceneBoot;
-            ui.scene_Main_Menu = sceneBoot;
+            ui.scene_Main_Menu = sceneMainMenu;
             GameObject defaultCamera = Obj("Default Camera", uiObject.transform);
             defaultCamera.tag = "MainCamera";
             ui.defaultCameraTransform = defaultCamera.transform;

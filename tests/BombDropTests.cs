@@ -46,9 +46,6 @@ namespace Tests
             pelsara_Leaderboards.instance.Load_Local_Board();
             Assert.Equal(2, pelsara_Leaderboards.instance.currentLeaderBoard);
             Assert.Equal(pelsara_BombDropModeController.points, pelsara_Leaderboards.instance.leaderBoardEntries[0].playerScore);
-
-            // a new run of the game starts in free flight (Game.Start keeps the game's statics)
-            pelsara_GlobalVariables.gameMode = pelsara_GlobalVariables.RCAC_GameMode.gameModeFreeFlight;
         }
 
         private static int Blips()

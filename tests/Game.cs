@@ -24,7 +24,7 @@ namespace Tests
             // a new run of the game loads its settings on the first frames, in free flight
             pelsara_GlobalVariables.needToLoadSettings = true;
             pelsara_GlobalVariables.gameMode = pelsara_GlobalVariables.RCAC_GameMode.gameModeFreeFlight;
-            MelriVia.pelsara_Time.realTimeSinceStartUp = 0f;
+            MelriVia.pelsara_Time.realTimeSinceStartUp = pelsara_Main_Game.realTimeSinceStartUp = 0f;
             Host.Scenes.Register();
             Engine.sceneBuilders.AddRange(extraScenes);
             Engine.Boot();

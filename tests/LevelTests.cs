@@ -134,7 +134,7 @@ namespace Tests
             Game.Type("hold Command", "frames 2", "release Command", "frames 30", "click Quit To Menu", "frames 30");
             Assert.Contains("Question: Quit to the main menu?", Game.Screen());
             Game.Type("click Yes", "frames 400");
-            Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+            Assert.Equal(Host.Scenes.MainMenu, SceneManager.GetActiveScene().buildIndex);
             Assert.Contains("Title: RC Airplane Challenge", Game.Screen());
         }
 

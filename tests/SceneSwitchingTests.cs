@@ -11,7 +11,7 @@ namespace Tests
         [Fact]
         public void Load_Scene_goes_through_the_loading_screen_to_the_target_keeping_dont_destroy_objects()
         {
-            int target = 2;
+            int target = Host.Scenes.FirstMap;
             Game.Start(() => new GameObject("Level"));
             Engine.RunFrames(2);
             pelsara_Manager_Scene.event_Scene_Load_Finished = null;

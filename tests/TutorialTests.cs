@@ -67,7 +67,7 @@ namespace Tests
 
             int points = pelsara_GlobalVariables.rewardPoints;
             Game.Type("frames 600");
-            Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+            Assert.Equal(Host.Scenes.MainMenu, SceneManager.GetActiveScene().buildIndex);
             Shows("Title: RC Airplane Challenge");
             Assert.DoesNotContain("Score: ", Game.Screen());
             Assert.Equal(points + 60, pelsara_GlobalVariables.rewardPoints);
