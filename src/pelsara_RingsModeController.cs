@@ -264,6 +264,8 @@ public class pelsara_RingsModeController : MonoBehaviour
 
 				if (stateTimer <= 0f)
 				{
+                    pelsara_Stars.instance.CheckRingReqs(points);
+
                     if (pelsara_Stars.instance.scoreToNextStar > 0f)
                         pelsara_GenericUI.instance.FinalRoundPopup("Score:\nStars:\nScore For Next Star:\n", points.ToString() + "\n" + pelsara_Stars.instance.ringsStars.ToString() + "\n" + pelsara_Stars.instance.scoreToNextStar.ToString());
                     else
@@ -275,8 +277,6 @@ public class pelsara_RingsModeController : MonoBehaviour
 
                     ringsHit = 0;
 					rotate = false;
-
-                    pelsara_Stars.instance.CheckRingReqs(points);
 
 			        if(winner)
 		                pelsara_VoiceOver.Play_Clip(winSound, 4f);
