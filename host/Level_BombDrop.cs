@@ -51,6 +51,7 @@ namespace Host
         private static GameObject Drop_Bomb_Prefab()
         {
             GameObject bombObject = Model("Drop Bomb", prefabs);
+            bombObject.layer = 2; // Ignore Raycast: hanging under the plane, it is not the ground the plane's altimeter looks for
             // the script brings its Rigidbody and AudioSource
             pelsara_BombPhysics bomb = bombObject.AddComponent<pelsara_BombPhysics>();
             bomb.mainRigidBody = bombObject.GetComponent<Rigidbody>();

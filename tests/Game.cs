@@ -1,7 +1,10 @@
 // Starts the game as the host does, from nothing, for each test: the engine emptied, the build's scenes (and any a test adds),
 // PlayerPrefs in a folder of the test run's own. Commands go through the host, as a player types them.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using StandIn;
 using Xunit;
 
@@ -21,14 +24,33 @@ namespace Tests
             Engine.Reset();
             if (freshSettings && Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
             Environment.SetEnvironmentVariable("RCAC_DATA_PATH", dataPath);
-            // a new run of the game loads its settings on the first frames, in free flight
+            // a new run of the game: its static fields as they start, then its settings loaded on the first frames
+            Reset_Statics();
             pelsara_GlobalVariables.needToLoadSettings = true;
-            pelsara_GlobalVariables.gameMode = pelsara_GlobalVariables.RCAC_GameMode.gameModeFreeFlight;
-            MelriVia.pelsara_Time.realTimeSinceStartUp = pelsara_Main_Game.realTimeSinceStartUp = 0f;
             Host.Scenes.Register();
             Engine.sceneBuilders.AddRange(extraScenes);
             Engine.Boot();
             Engine.RunFrames(5);
+        }
+
+        private static List<(FieldInfo field, object value)> initialStatics;
+
+        // The first time, notes the game's static fields as a new process has them; later, puts them back (arrays as fresh copies).
+        private static void Reset_Statics()
+        {
+            if (initialStatics == null)
+            {
+                initialStatics = new List<(FieldInfo, object)>();
+                foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+                {
+                    if (type.ContainsGenericParameters) continue;
+                    RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                    foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) initialStatics.Add((f, f.GetValue(null) is Array a ? a.Clone() : f.GetValue(null)));
+                }
+            }
+            foreach ((FieldInfo field, object value) in initialStatics)
+                field.SetValue(null, value is Array a ? a.Clone() : value);
         }
 
         public static void Type(params string[] commands)

@@ -5,14 +5,8 @@ namespace Tests
 {
     // Time trial and rings on the Desert map: the course's rings in order against the clock, and rings placed ahead one after another
     // until the time runs out.
-    public class RingModesTests : System.IDisposable
+    public class RingModesTests
     {
-        // the mode chosen stays chosen for the next test's game, as for the next level in the same run: back to free flight
-        public void Dispose()
-        {
-            pelsara_GlobalVariables.gameMode = pelsara_GlobalVariables.RCAC_GameMode.gameModeFreeFlight;
-        }
-
         // from the main menu into the mode that many rows down the play menu's first column (1 Rings, 2 Time Trial), the Trainer chosen
         private static void Start_Mode(int rowsDown)
         {
