@@ -13,11 +13,13 @@ namespace Host
     {
         // name, top speed (m/s) and lift (the wings carry the plane from sqrt(9.81 / lift) m/s)
         public static readonly string[] planeNames = { "Trainer", "Racer", "Glider" };
+        private static readonly pelsara_Data_SpecialAbility.Ability_ID[] planeAbilities = { pelsara_Data_SpecialAbility.Ability_ID.Speed_Boost, pelsara_Data_SpecialAbility.Ability_ID.Extra_MachineGuns, pelsara_Data_SpecialAbility.Ability_ID.Smoke_Canister };
         private static readonly float[] planeTopSpeeds = { 20f, 50f, 15f }, planeLift = { 0.07f, 0.012f, 0.1f };
 
         private static Transform prefabs;
 
-        private static void Build_Level(int mapIndex)
+        // Returns the level's HUD, for what a multiplayer level adds to it.
+        private static Transform Build_Level(int mapIndex)
         {
             prefabs = Obj("Prefabs").transform;
             prefabs.gameObject.SetActive(false);
@@ -67,7 +69,7 @@ namespace Host
             for (int i = 0; i < planeNames.Length; i++)
             {
                 gameManager.planePrefabs[i] = Plane_Prefab(planeNames[i], planeTopSpeeds[i], planeLift[i]);
-                planeManager.planes[i] = new pelsara_Plane_Manager.Plane_Info { staticModel = Model(planeNames[i] + " Model", prefabs) };
+                planeManager.planes[i] = new pelsara_Plane_Manager.Plane_Info { staticModel = Model(planeNames[i] + " Model", prefabs), specialAbility = Ability(planeAbilities[i]) };
                 GameObject carouselModel = Model(planeNames[i] + " Carousel", prefabs);
                 carouselModel.AddComponent<pelsara_PlaneSelect_Plane>().mainTransform = carouselModel.transform;
                 selection.planePrefabs[i] = carouselModel;
@@ -137,6 +139,7 @@ namespace Host
             cameras.cameraList[1].tag = "MainCamera";
             cameras.cameraType = new[] { pelsara_Camera_Controller.CAMERA_TYPE_PLAYER, pelsara_Camera_Controller.CAMERA_TYPE_AIRPLANE };
             Set(cameras, "additionalFollowNullLerp", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
+            return hud;
         }
 
         // the collectibles of each map (the play menu counts 4 on the Desert, 5 on the Island, 4 in the Neighbourhood)
@@ -255,6 +258,19 @@ namespace Host
         }
 
         private static GameObject Prefab(string name) { return Obj(name, prefabs); }
+
+        // A plane's special ability in multiplayer, named after its id.
+        private static pelsara_Data_SpecialAbility Ability(pelsara_Data_SpecialAbility.Ability_ID id)
+        {
+            pelsara_Data_SpecialAbility ability = Asset<pelsara_Data_SpecialAbility>(id.ToString().Replace('_', ' '));
+            ability.id = id;
+            ability.abilityName = ability.name;
+            ability.description = "Earned in flight, used with Y or the right mouse button.";
+            ability.icon = Sprite();
+            ability.audioStart = Clip(ability.name + " Start", 1f);
+            ability.audioEnd = Clip(ability.name + " End", 1f);
+            return ability;
+        }
 
         // A projectile of the multiplayer pools: a body with its model, collider and ammunition.
         private static T Projectile<T>(string name) where T : pelsara_Projectile

@@ -28,6 +28,9 @@ namespace Host
             sceneMainMenu = Asset<pelsara_Data_Scene>("Main Menu");
             sceneMainMenu.sceneIndex = MainMenu;
             sceneMainMenu.sceneType = pelsara_Data_Scene.scene_type.mainMenu;
+            sceneLobby = Asset<pelsara_Data_Scene>("Multiplayer Lobby");
+            sceneLobby.sceneIndex = Lobby;
+            sceneLobby.sceneType = pelsara_Data_Scene.scene_type.MP_Menu;
             sceneLoadingScreen = Asset<pelsara_Data_Scene>("Loading Screen");
             sceneLoadingScreen.sceneIndex = LoadingScreen;
             sceneLoadingScreen.sceneType = pelsara_Data_Scene.scene_type.loadingScreen;
@@ -39,15 +42,18 @@ namespace Host
             for (int i = 0; i < mapNames.Length; i++)
             {
                 int mapIndex = i;
-                Engine.sceneBuilders.Add(() => Build_Level(mapIndex));
+                Engine.sceneBuilders.Add(() => { Build_Level(mapIndex); });
             }
+            Engine.sceneBuilders.Add(Build_Lobby);
+            foreach (int map in mpLevelMaps)
+                Engine.sceneBuilders.Add(() => Build_MP_Level(map));
         }
 
         // ---- scene 0: the boot scene and main menu ----
         private static void Build_Boot()
         {
             pelsara_Manager_Scene sceneManager = Obj("Scene Manager").AddComponent<pelsara_Manager_Scene>();
-            sceneManager.gameScenes = new[] { sceneMainMenu, sceneBoot, sceneLoadingScreen };
+            sceneManager.gameScenes = new[] { sceneMainMenu, sceneBoot, sceneLoadingScreen, sceneLobby };
 
             // the game's persistent managers
             GameObject game = Obj("Game");
@@ -83,6 +89,7 @@ namespace Host
             gameView.ViewID = 1;
             game.AddComponent<pelsara_MP_Networking_Photon>().photonView = gameView;
             game.AddComponent<pelsara_MP_Networked_Player>().statTimes = new[] { 2f, 2f, 2f, 2f, 2f, 2f };
+            Build_MP_Services(game);
 
             // fading to black between scenes
             GameObject fader = Obj("Fade To Black");
@@ -114,6 +121,7 @@ namespace Host
             ui.rankSprites = new[] { Sprite() };
             ui.scene_Initial = sceneBoot;
             ui.scene_Main_Menu = sceneMainMenu;
+            ui.scene_MP_Lobby = sceneLobby;
             GameObject defaultCamera = Obj("Default Camera", uiObject.transform);
             defaultCamera.tag = "MainCamera";
             ui.defaultCameraTransform = defaultCamera.transform;
