@@ -105,7 +105,7 @@ namespace Host
 
             // multiplayer parts that the offline spawn goes through
             pelsara_RCAC_MP rcacMP = Obj("RCAC MP").AddComponent<pelsara_RCAC_MP>();
-            rcacMP.planePrefabs = gameManager.planePrefabs;
+            rcacMP.planePrefabs = System.Array.ConvertAll(planeNames, Remote_Plane_Prefab);
             rcacMP.smokePrefab = Prefab("Smoke");
             rcacMP.smokePrefab.AddComponent<ParticleSystem>();
             pelsara_Projectile_Rocket rocket = Projectile<pelsara_Projectile_Rocket>("Rocket");
@@ -175,7 +175,7 @@ namespace Host
             map.mapCamCamera = map.mapCamTransform.gameObject.AddComponent<Camera>();
             map.mapCamCamera.orthographicSize = 60f;
             map.playerMapBlip = new pelsara_MiniMap_Manager.MapObject { active = true, blipTransform = Obj("Player Blip", map.transform).transform };
-            map.blipPrefabs = new GameObject[4];
+            map.blipPrefabs = new GameObject[7];
             for (int i = 0; i < map.blipPrefabs.Length; i++)
                 map.blipPrefabs[i] = Model("Blip " + i, prefabs);
         }

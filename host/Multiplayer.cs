@@ -123,6 +123,21 @@ namespace Host
             lobby.buttonLayout.buttonLayouts = new[] { Layout(buttons, null), Layout(buttons, null) };
         }
 
+        // A remote player's plane, as the other players' planes appear: the model with its propeller, its collider and PhotonView.
+        private static GameObject Remote_Plane_Prefab(string name)
+        {
+            GameObject plane = Model(name + " Remote", prefabs);
+            plane.AddComponent<PhotonView>();
+            pelsara_MP_Remote_Plane remote = plane.AddComponent<pelsara_MP_Remote_Plane>();
+            remote.mainTransform = plane.transform;
+            remote.mainPlaneGameObject = plane;
+            remote.mainCollider = plane.AddComponent<BoxCollider>();
+            Set(remote, "m_PropellorModel", Model("Propeller", plane.transform).transform);
+            Set(remote, "m_PropellorBlur", Model("Propeller Blur", plane.transform).transform);
+            Set(remote, "m_PropellorBlurTextures", new[] { new Texture2D(4, 4), new Texture2D(4, 4), new Texture2D(4, 4) });
+            return plane;
+        }
+
         // ---- a multiplayer level: the map's level with the multiplayer HUD ----
         private static void Build_MP_Level(int mapIndex)
         {

@@ -523,7 +523,7 @@ namespace MelriVia
         #region ***** Fade Methods *****
         public void Fade_Complete_Load_Level()
         {
-            pelsara_Manager_MP.instance.Setup_Online_Play_For_Match_Type(gameMode, roomNameToJoin);
+            pelsara_Manager_MP.instance.Setup_Online_Play_For_Match_Type(currentMatchType, roomNameToJoin);
             pelsara_Manager_MP.instance.Join_Or_Create_Game(joiningGame);
         }
 
