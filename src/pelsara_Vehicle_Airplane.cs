@@ -422,6 +422,31 @@ public class pelsara_Vehicle_Airplane : MonoBehaviour
         Receive_Online_Damage(damageType, damage, damageInstrumentIndex, senderInfo.Sender.ActorNumber);
     }
 
+    // A plane has one health: a headshot, or a hit on one of its parts, is a hit on the plane.
+    [PunRPC]
+    public void rpc_Receive_Headshot_From_Remote_Player(byte damageType, byte damage, byte damageInstrumentIndex, PhotonMessageInfo senderInfo)
+    {
+        rpc_Receive_Damage_From_Remote_Player(damageType, damage, damageInstrumentIndex, senderInfo);
+    }
+
+    [PunRPC]
+    public void rpc_Receive_Headshot_High_From_Remote_Player(byte damageType, float damage, byte damageInstrumentIndex, PhotonMessageInfo senderInfo)
+    {
+        rpc_Receive_Damage_High_From_Remote_Player(damageType, damage, damageInstrumentIndex, senderInfo);
+    }
+
+    [PunRPC]
+    public void rpc_Receive_Damage_From_Remote_Player_For_Object(byte damageType, byte damage, byte damageInstrumentIndex, byte objectID, PhotonMessageInfo senderInfo)
+    {
+        rpc_Receive_Damage_From_Remote_Player(damageType, damage, damageInstrumentIndex, senderInfo);
+    }
+
+    [PunRPC]
+    public void rpc_Receive_Damage_High_From_Remote_Player_For_Object(byte damageType, float damage, byte damageInstrumentIndex, byte objectID, PhotonMessageInfo senderInfo)
+    {
+        rpc_Receive_Damage_High_From_Remote_Player(damageType, damage, damageInstrumentIndex, senderInfo);
+    }
+
     void Receive_Online_Damage(byte damageType, float damage, byte damageInstrumentIndex, int senderNetworkID)
     {
         if (damageReceiver != null && !crashed) damageReceiver.Receive_Damage_Amount(senderNetworkID, (pelsara_Variables.Damage_Type)damageType, damageInstrumentIndex, damage);
