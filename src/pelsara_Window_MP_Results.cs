@@ -65,6 +65,7 @@ public class pelsara_Window_MP_Results : MonoBehaviour
 
 	void Update()
 	{
+		if (!mainUIPanel.mainPanel.activeSelf) return;
 		pelsara_VR_Laser_Pointer.needToShowVrLaserPointer = pelsara_Variables.vrMode;
 
 		pelsara_UI.windowIsOpen = true;
@@ -145,7 +146,7 @@ public class pelsara_Window_MP_Results : MonoBehaviour
 			{
 				if (pelsara_Team_Manager.instance.Received_All_Round_Scores())
 				{
-					switch (GameManager.instance.localPlayerTeamID)
+					switch (pelsara_MP_Networked_Player.localPlayerTeamID)
 					{
 						case 1:
 							humanScore = pelsara_Team_Manager.instance.teams[1].score;
@@ -162,7 +163,7 @@ public class pelsara_Window_MP_Results : MonoBehaviour
 				{
 					textVictory.text = "Victory!";
 
-					if (GameManager.instance.localPlayerTeamID == 1)
+					if (pelsara_MP_Networked_Player.localPlayerTeamID == 1)
 					{
 						textWin.text = "Eagles Win";
 					}
@@ -176,7 +177,7 @@ public class pelsara_Window_MP_Results : MonoBehaviour
 				{
 					textVictory.text = "Defeat!";
 
-					if (GameManager.instance.localPlayerTeamID == 1)
+					if (pelsara_MP_Networked_Player.localPlayerTeamID == 1)
 					{
 						textWin.text = "Eagles Have Been Defeated";
 					}
@@ -189,7 +190,7 @@ public class pelsara_Window_MP_Results : MonoBehaviour
 				{
 					textVictory.text = "Tie!";
 
-					if (GameManager.instance.localPlayerTeamID == 1)
+					if (pelsara_MP_Networked_Player.localPlayerTeamID == 1)
 					{
 						textWin.text = "Eagles Held Their Own";
 					}

@@ -17,7 +17,7 @@ namespace MelriVia
         [System.Serializable]
         public class Data_MP_Player_Profile
         {
-            public int[] awards = { -1, -1, -1 };
+            public int[] awards = { -1, -1, -1, -1 };
             public int planeIndex;
             public int wins;
         }
@@ -65,7 +65,7 @@ namespace MelriVia
         public void Send_Message_Rear_Gunner_Is_Targeting_Player(int onlineIndex) { Send("rpc_Rear_Gunner_Target", onlineIndex); }
         public void Send_Message_Smoke_Canister_Released() { Send("rpc_Smoke_Canister_Released"); }
         public void Send_Notice_Crown_Not_Active() { Send("rpc_Crown_Owner", -1); }
-        public void Send_Remote_Player_Notice_They_Took_The_Crown(int onlineIndex) { Send("rpc_Crown_Owner", onlineIndex); }
+        public void Send_Remote_Player_Notice_They_Took_The_Crown(int networkID) { Send("rpc_Crown_Owner", networkID); }
 
         private void Send(string rpcName, params object[] values)
         {
@@ -105,10 +105,10 @@ namespace MelriVia
         }
 
         [PunRPC]
-        private void rpc_Crown_Owner(int senderOnlineIndex, int newChampionOnlineIndex)
+        private void rpc_Crown_Owner(int senderOnlineIndex, int newChampionNetworkID)
         {
-            championOnlineIndex = newChampionOnlineIndex;
-            if (newChampionOnlineIndex > -1) pelsara_Window_Ace.Show_Ace();
+            championOnlineIndex = newChampionNetworkID > -1 ? pelsara_MP_Networked_Player.Get_Player_Index(newChampionNetworkID) : -1;
+            if (championOnlineIndex > -1) pelsara_Window_Ace.Show_Ace();
         }
         #endregion
     }

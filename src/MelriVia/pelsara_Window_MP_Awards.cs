@@ -34,6 +34,7 @@ namespace MelriVia
 
         private void Update()
         {
+            if (!mainPanelScript.mainPanel.activeSelf) return;
             pelsara_VR_Laser_Pointer.needToShowVrLaserPointer = pelsara_Variables.vrMode;
             pelsara_UI.windowIsOpen             = true;
             if (pelsara_GlobalVariables.controllerButtonBPressed || pelsara_GlobalVariables.inputVRBackPressed || Input.GetKeyUp(KeyCode.Escape))
