@@ -66,15 +66,15 @@ namespace Host
             rosterItem.AddComponent<pelsara_Vivox_Chat_Member>();
             game.AddComponent<pelsara_Manager_Vivox>().rosterItemPrefab = rosterItem;
 
-            // the teams: two sides, and the free-for-all and co-op teams
+            // the teams: free for all, the two sides from multiplayerStartingTeam (1) on, as the results name them, and co-op
             GameObject teamObject = Obj("Team Manager");
             pelsara_Team_Manager teams = teamObject.AddComponent<pelsara_Team_Manager>();
             teams.photonView = teamObject.AddComponent<PhotonView>();
             teams.photonView.ViewID = 2;
             teams.numPlayersPerSquad = 4;
             teams.numTeamSquads = 2;
-            teams.availableTeams = new[] { Team("Eagles", 16), Team("Falcons", 16), Team("Free For All", 32), Team("Co-Op", 4) };
-            teams.ffaTeam = teams.availableTeams[2];
+            teams.availableTeams = new[] { Team("Free For All", 32), Team("Eagles", 16), Team("Falcons", 16), Team("Co-Op", 4) };
+            teams.ffaTeam = teams.availableTeams[0];
             teams.coOpTeam = teams.availableTeams[3];
         }
 

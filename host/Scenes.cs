@@ -117,8 +117,9 @@ namespace Host
             ui.buttonSound = uiObject.AddComponent<AudioSource>();
             ui.buttonSound.clip = Clip("Button", 0.1f);
             ui.buttonSound.playOnAwake = false;
-            ui.gameSounds = new[] { Clip("Window Closes", 0.2f) };
-            ui.rankSprites = new[] { Sprite() };
+            ui.gameSounds = new[] { Clip("Window Closes", 0.2f), Clip("Player Joined", 0.5f), Clip("Kill", 0.5f) };
+            ui.rankSprites = new Sprite[23];
+            for (int i = 0; i < ui.rankSprites.Length; i++) ui.rankSprites[i] = Sprite();
             ui.scene_Initial = sceneBoot;
             ui.scene_Main_Menu = sceneMainMenu;
             ui.scene_MP_Lobby = sceneLobby;

@@ -90,6 +90,7 @@ public class pelsara_Team_Manager : MonoBehaviour
         Initialize_Teams();
         pelsara_Main_Game.instance.cb_MP_RoundOver += Game_Ended;
         pelsara_Main_Game.instance.cb_QuitingGameplay += Game_Ended;
+        pelsara_MP_Gameplay.event_Host_Sending_Round_Over_To_Remote_Players += Master_Sends_Final_Team_Scores;
     }
 
     

@@ -71,13 +71,10 @@ namespace Tests
             Assert.Equal(350, rank.progressionBar.valueMax);
             Assert.Same(pelsara_UI.instance.rankSprites[0], rank.currentRankImage.sprite);
 
-            // a team deathmatch the other side wins by a kill: the result waits for the host's final team scores
+            // a team deathmatch the other side wins by a kill: the host sends the final team scores with the round's end
             Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.TeamDeathMatch, 20f);
             pelsara_Team_Manager.instance.teams[3 - pelsara_MP_Networked_Player.localPlayerTeamID].score = 50;
             Game.Type("frames " + (int)(pelsara_MP_Gameplay.timeLeftInMatch * 60f + 30f));
-            Assert.Contains("Victory: Waiting on results...", Game.Screen());
-            pelsara_Team_Manager.instance.Master_Sends_Final_Team_Scores();
-            Game.Type("frames 2");
             Assert.Contains("Victory: Defeat!", Game.Screen());
         }
 

@@ -465,6 +465,8 @@ namespace MelriVia {
 
             if (pelsara_MP_Gameplay.currentGameplayState != pelsara_MP_Gameplay.Gameplay_State.Game_Playing) return;
 
+            if (pelsara_Window_KillFeed.instance != null) pelsara_Window_KillFeed.instance.Received_Player_Killed_From_Network (shooterNetworkID, victimNetworkID);
+
             int shooterIndex = pelsara_MP_Networked_Player.Get_Player_Index (shooterNetworkID);
             int victimIndex = pelsara_MP_Networked_Player.Get_Player_Index (victimNetworkID);
 

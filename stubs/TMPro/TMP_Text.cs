@@ -9,7 +9,8 @@ namespace TMPro
         public string text = "";
         public Bounds textBounds { get { return new Bounds(Vector3.zero, new Vector3(text.Length * 10f, 10f, 0f)); } }
         public void SetText(string sourceText) { text = sourceText; }
-        public void SetCharArray(char[] sourceText) { text = new string(sourceText).TrimEnd('\0'); }
+        // the text ends at the first '\0'
+        public void SetCharArray(char[] sourceText) { int end = System.Array.IndexOf(sourceText, '\0'); text = new string(sourceText, 0, end < 0 ? sourceText.Length : end); }
         public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
     }
 
