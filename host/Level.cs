@@ -106,18 +106,8 @@ namespace Host
             // multiplayer parts that the offline spawn goes through
             pelsara_RCAC_MP rcacMP = Obj("RCAC MP").AddComponent<pelsara_RCAC_MP>();
             rcacMP.planePrefabs = System.Array.ConvertAll(planeNames, Remote_Plane_Prefab);
-            rcacMP.smokePrefab = Prefab("Smoke");
-            rcacMP.smokePrefab.AddComponent<ParticleSystem>();
-            pelsara_Projectile_Rocket rocket = Projectile<pelsara_Projectile_Rocket>("Rocket");
-            rocket.mainRigidbody = rocket.GetComponent<Rigidbody>();
-            rocket.mainRenders = rocket.GetComponentsInChildren<Renderer>();
-            rcacMP.rocketPrefab = rocket.gameObject;
-            rcacMP.explosionPrefab = Prefab("Explosion");
-            rcacMP.explosionPrefab.AddComponent<pelsara_Explosion_Pool_Item>().mainParticles = rcacMP.explosionPrefab.AddComponent<ParticleSystem>();
-            pelsara_Projectile_Bomb bomb = Projectile<pelsara_Projectile_Bomb>("Bomb");
-            bomb.mainRigidbody = bomb.GetComponent<Rigidbody>();
-            bomb.mainRenders = bomb.GetComponentsInChildren<Renderer>();
-            rcacMP.bombPrefab = bomb.gameObject;
+            Build_Ability_Pools(rcacMP);
+            Build_Weapons();
 
             Build_Minimap();
             Transform hud = Build_HUD();
@@ -252,6 +242,7 @@ namespace Host
             airplane.crossHairSprite = Obj("Cross Hair", airplane.planeCameraGameObject.transform).AddComponent<SpriteRenderer>();
             airplane.bombMount = Obj("Bomb Mount", plane.transform).transform;
             airplane.bombMount.localPosition = new Vector3(0f, -0.3f, 0f);
+            Plane_Weapons(plane, airplane);
             Unity_AeroplanePropellerAnimator propeller = plane.AddComponent<Unity_AeroplanePropellerAnimator>();
             Set(propeller, "m_PropellorModel", Model("Propeller", model.transform).transform);
             return plane;
@@ -259,33 +250,6 @@ namespace Host
 
         private static GameObject Prefab(string name) { return Obj(name, prefabs); }
 
-        // A plane's special ability in multiplayer, named after its id.
-        private static pelsara_Data_SpecialAbility Ability(pelsara_Data_SpecialAbility.Ability_ID id)
-        {
-            pelsara_Data_SpecialAbility ability = Asset<pelsara_Data_SpecialAbility>(id.ToString().Replace('_', ' '));
-            ability.id = id;
-            ability.abilityName = ability.name;
-            ability.description = "Earned in flight, used with Y or the right mouse button.";
-            ability.icon = Sprite();
-            ability.audioStart = Clip(ability.name + " Start", 1f);
-            ability.audioEnd = Clip(ability.name + " End", 1f);
-            return ability;
-        }
-
-        // A projectile of the multiplayer pools: a body with its model, collider and ammunition.
-        private static T Projectile<T>(string name) where T : pelsara_Projectile
-        {
-            GameObject go = Model(name, prefabs);
-            go.AddComponent<Rigidbody>();
-            go.AddComponent<SphereCollider>().isTrigger = true;
-            T projectile = go.AddComponent<T>();
-            projectile.mainProjectileScript = projectile;
-            projectile.mainTransform = go.transform;
-            projectile.mainGameObject = go;
-            projectile.mainCollider = go.GetComponent<Collider>();
-            projectile.mainAmmo = Asset<MelriVia.pelsara_Data_Ammo_Item>(name + " Ammo");
-            return projectile;
-        }
 
         private static GameObject Model(string name, Transform parent)
         {

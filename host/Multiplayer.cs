@@ -142,6 +142,7 @@ namespace Host
         private static void Build_MP_Level(int mapIndex)
         {
             Build_MP_HUD(Build_Level(mapIndex));
+            Build_MP_Targets();
         }
     }
 }

@@ -80,7 +80,7 @@ namespace Host
             for (int i = 0; i < mapNames.Length; i++)
                 rcac.maps[i] = new pelsara_RCAC.Map_Info { ID = i, sceneName = mapNames[i], sceneIndex = FirstMap + i };
             pelsara_Manager_Hardware_Platforms platforms = game.AddComponent<pelsara_Manager_Hardware_Platforms>();
-            platforms.platforms = new[] { Platform(pelsara_Data_Hardware_Platform.platformType.Windows), Platform(pelsara_Data_Hardware_Platform.platformType.Oculus) };
+            Setup_Platforms(platforms);
             pelsara_Leaderboards leaderboards = game.AddComponent<pelsara_Leaderboards>();
             leaderboards.leaderBoardnames = new[] { "Time Trial", "Rings", "Bomb Drop", "Balloon Pop" };
             leaderboards.lowestScoreFirst = new[] { true, false, false, false };
@@ -352,15 +352,6 @@ namespace Host
         {
             foreach (System.Reflection.FieldInfo f in component.GetType().GetFields())
                 if (f.FieldType == typeof(T)) f.SetValue(component, Asset<T>(f.Name));
-        }
-
-        private static pelsara_Data_Hardware_Platform Platform(pelsara_Data_Hardware_Platform.platformType type)
-        {
-            pelsara_Data_Hardware_Platform platform = Asset<pelsara_Data_Hardware_Platform>(type.ToString());
-            platform.platform = type;
-            platform.platformIconScoreboard = Sprite();
-            platform.platformIconInGamePlayer = Sprite();
-            return platform;
         }
 
         private static AudioClip Clip(string name, float seconds) { return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false); }
