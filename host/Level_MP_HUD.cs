@@ -180,6 +180,17 @@ namespace Host
             reportPlayer.textPlayerName = LabelUGUI("Reported Player", reportPlayer.mainPanel.transform, "");
             reportPlayer.textComments = LabelUGUI("Report Comments", reportPlayer.mainPanel.transform, "");
             reportPlayer.mainInput = reportPlayer.mainPanel.AddComponent<pelsara_Actuator>();
+
+            // who is talking, one under the other on the left: the name and the platform of each talking player
+            GameObject chatObject = Obj("Chat Indicator Window", hud);
+            pelsara_Window_Chat_Indicator chat = chatObject.AddComponent<pelsara_Window_Chat_Indicator>();
+            chat.mainScript = chat;
+            chat.spacing = 30f;
+            chat.chatIndicatorPrefab = Prefab("Chat Indicator");
+            pelsara_Chat_Indicator indicator = chat.chatIndicatorPrefab.AddComponent<pelsara_Chat_Indicator>();
+            indicator.rectTransform = (RectTransform)indicator.transform;
+            indicator.nameObject = Label("Talking Player", indicator.transform, "");
+            indicator.platformIndicator = Images("Talking Player Platform", indicator.transform, 1)[0];
         }
 
         // A player's row of the scoreboard: name, score, kills and deaths, rank, platform and voice icons.

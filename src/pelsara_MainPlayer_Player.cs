@@ -337,6 +337,9 @@ public class pelsara_MainPlayer_Player : pelsara_Player
         }
         ffaTeamID = pelsara_Team_Manager.ffaTeamID;
 
+        for (byte i = 0; i < interfaceScripts.Length; i++)
+        { interfaceScripts[i].pelsara_Start(); }
+
         StartCoroutine(Send_Health_Updates());
 
 

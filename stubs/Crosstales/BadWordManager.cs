@@ -1,4 +1,6 @@
 // Stand-in for Crosstales Bad Word Filter's BadWordManager: a small working filter over a short list of English swear words, matched as whole words in any case.
+// The asynchronous check answers on the next frame, as the real one answers from a coroutine once its worker is done.
+using System.Collections;
 using System.Text.RegularExpressions;
 using Crosstales.Common.Util;
 
@@ -21,7 +23,12 @@ namespace Crosstales.BWF.Manager
 
         public void ContainsAsync(string text)
         {
-            bool result = Contains(text);
+            StartCoroutine(Contains_Complete(text, Contains(text)));
+        }
+
+        private IEnumerator Contains_Complete(string text, bool result)
+        {
+            yield return null;
             OnContainsComplete?.Invoke(text, result);
         }
     }

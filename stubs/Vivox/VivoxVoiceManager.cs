@@ -1,4 +1,5 @@
 // Stand-in for VivoxVoiceManager, the game's copy of the Vivox sample manager: login and channel joins succeed locally, and each channel's roster holds the local user.
+// Each login, channel join, channel leave and logout is logged ("VivoxVoice: ..."), as the sample logs its session changes.
 using System.Collections.Generic;
 using UnityEngine;
 using VivoxUnity;
@@ -51,6 +52,7 @@ public class VivoxVoiceManager : MonoBehaviour
     public void Login(string displayName, string userName)
     {
         account = new AccountId(userName, displayName);
+        VivoxLog("Logged in as " + userName + " (" + displayName + ")");
         OnUserLoggedInEvent?.Invoke();
     }
 
@@ -58,6 +60,7 @@ public class VivoxVoiceManager : MonoBehaviour
     {
         if (account == null) return;
         DisconnectAllChannels();
+        VivoxLog("Logged out " + account.Name);
         account = null;
         OnUserLoggedOutEvent?.Invoke();
     }
@@ -73,6 +76,7 @@ public class VivoxVoiceManager : MonoBehaviour
         if (joinedChannels.ContainsKey(channel)) return;
         IParticipant self = new Participant(account, true);
         joinedChannels[channel] = self;
+        VivoxLog("Joined channel " + channelName);
         OnParticipantAddedEvent?.Invoke(account.Name, channel, self);
     }
 
@@ -81,6 +85,7 @@ public class VivoxVoiceManager : MonoBehaviour
         foreach (KeyValuePair<ChannelId, IParticipant> joined in new List<KeyValuePair<ChannelId, IParticipant>>(joinedChannels))
         {
             joinedChannels.Remove(joined.Key);
+            VivoxLog("Left channel " + joined.Key);
             OnParticipantRemovedEvent?.Invoke(joined.Value.Account.Name, joined.Key, joined.Value);
             OnChannelDisconnectedEvent?.Invoke(joined.Key);
         }
@@ -90,5 +95,10 @@ public class VivoxVoiceManager : MonoBehaviour
     {
         foreach (IParticipant participant in joinedChannels.Values)
             if (participant.Account.Name == accountId.Name) participant.LocalMute = true;
+    }
+
+    private void VivoxLog(string msg)
+    {
+        Debug.Log("VivoxVoice: " + msg);
     }
 }
