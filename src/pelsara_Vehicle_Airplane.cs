@@ -176,6 +176,10 @@ public class pelsara_Vehicle_Airplane : MonoBehaviour
         int onlineIndex = pelsara_MP_Networked_Player.localPlayerOnlineIndex;
         byte teamID = (byte)pelsara_MP_Networked_Player.localPlayerTeamID;
 
+        // the damage code tells the local player's hits by these
+        pelsara_Variables.localPlayerOnlineIndex = onlineIndex;
+        pelsara_Variables.localPlayerTeamID = teamID;
+
         Setup_Weapons(planeWeapons, onlineIndex, teamID);
         Setup_Weapons(extraWeapons, onlineIndex, teamID);
         Setup_Weapons(explosiveRoundWeapons, onlineIndex, teamID);
@@ -507,7 +511,22 @@ public class pelsara_Vehicle_Airplane : MonoBehaviour
         {
             weapons[i].Set_Remote_Player_Status(false, onlineIndex, teamID, 0);
             weapons[i].Main_Player_Respawns();
+
+            // a full clip, and the rest of the gun's ammunition to reload from
+            weapons[i].Set_Inventory_Ammo_Count(Ammo_For_Weapon(weapons[i].weaponItem));
+            weapons[i].Load_Full_Ammo_Clip_Into_Weapon();
         }
+    }
+
+    // the ammunition that the level's list of guns (pelsara_Weapon_Info) gives a gun
+    int Ammo_For_Weapon(MelriVia.pelsara_Data_Weapon weaponItem)
+    {
+        pelsara_Weapon_Info info = pelsara_Weapon_Info.instance;
+        for (int i = 0; info != null && i < info.numWeapons; i++)
+        {
+            if (info.weaponRecords[i].weaponItem == weaponItem) return info.weaponRecords[i].ammoAmount;
+        }
+        return 0;
     }
 
     void Update_Weapons()

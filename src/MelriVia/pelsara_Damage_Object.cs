@@ -31,6 +31,7 @@ namespace MelriVia
 		private void Awake()
 		{
 			numDamageTypes = damageReceived.Length;
+			currentHealth = maxHealth;
 		}
 
 		public void Apply_Damage(float damage, pelsara_Variables.Damage_Type damageType, int sourcePlayerIndex, int damageInstrumentIndex, pelsara_Damage.damgeColliderType colliderType, int sourceTeamID)
