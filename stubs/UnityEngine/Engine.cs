@@ -452,7 +452,15 @@ namespace StandIn
                 foreach (object item in (IList)value) copy.Add(MapValue(item, map, depth + 1));
                 return copy;
             }
-            if (t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null && !(value is UnityEngine.Events.UnityEventBase))
+            // an event's listeners set on the prefab call the copy's components, as the inspector's listeners do
+            if (value is UnityEngine.Events.UnityEventBase events && t.GetConstructor(Type.EmptyTypes) != null)
+            {
+                UnityEngine.Events.UnityEventBase copy = (UnityEngine.Events.UnityEventBase)Activator.CreateInstance(t);
+                foreach (Delegate d in events.listeners)
+                    copy.listeners.Add(d.Target is Object target && map.TryGetValue(target, out Object mapped) ? Delegate.CreateDelegate(d.GetType(), mapped, d.Method) : d);
+                return copy;
+            }
+            if (t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null)
             {
                 object copy = Activator.CreateInstance(t);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))

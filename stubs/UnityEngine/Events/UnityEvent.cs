@@ -13,7 +13,7 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        protected readonly List<Delegate> listeners = new List<Delegate>();
+        protected internal readonly List<Delegate> listeners = new List<Delegate>();
         public void RemoveAllListeners() { listeners.Clear(); }
     }
 
