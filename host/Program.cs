@@ -13,6 +13,10 @@ namespace Host
         public static int Main(string[] args)
         {
             Scenes.Register();
+            // the start-up settings: the hardware platform (its index in the platform list) and the headset
+            string platform = Environment.GetEnvironmentVariable("RCAC_PLATFORM");
+            if (!string.IsNullOrEmpty(platform)) Scenes.platformIndex = int.Parse(platform, CultureInfo.InvariantCulture);
+            Scenes.xrHeadset = Environment.GetEnvironmentVariable("RCAC_XR") == "1";
             Engine.Boot();
             string line;
             while (!Engine.quitRequested && (line = Console.ReadLine()) != null)

@@ -98,6 +98,8 @@ namespace MelriVia
                 || XRGeneralSettings.Instance.Manager == null
                 || XRGeneralSettings.Instance.Manager.activeLoader == null)
             {
+                // Until the main menu settings are done, XR is started here.
+                if (autoStartVR) Start_VR();
                 return;
             }
 

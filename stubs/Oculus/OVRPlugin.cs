@@ -1,4 +1,5 @@
-// Stand-in for the Oculus Integration's OVRPlugin: a PC with no headset (the app has input focus, no user wears a headset) unless a test attaches one.
+// Stand-in for the Oculus Integration's OVRPlugin: the runtime's view of the stand-in headset (StandIn.XRHeadset), a Quest 2 on Link.
+// The app keeps the input focus; the user is present while the attached headset is worn.
 public static class OVRPlugin
 {
     public enum SystemHeadset
@@ -10,10 +11,7 @@ public static class OVRPlugin
         Oculus_Link_Quest_2 = 0x1004
     }
 
-    // A test's own switch: the headset that is plugged in and worn.
-    public static SystemHeadset headsetForTests = SystemHeadset.None;
-
     public static bool hasInputFocus { get { return true; } }
-    public static bool userPresent { get { return headsetForTests != SystemHeadset.None; } }
-    public static SystemHeadset GetSystemHeadsetType() { return headsetForTests; }
+    public static bool userPresent { get { return StandIn.XRHeadset.worn; } }
+    public static SystemHeadset GetSystemHeadsetType() { return StandIn.XRHeadset.attached ? SystemHeadset.Oculus_Link_Quest_2 : SystemHeadset.None; }
 }

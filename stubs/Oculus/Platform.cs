@@ -1,4 +1,4 @@
-// Stand-in for the Oculus Platform SDK (store, sign-in, leaderboards, achievements): not entitled unless a test says so; leaderboards and achievements are kept in memory; answers arrive on a later frame.
+// Stand-in for the Oculus Platform SDK (store, sign-in, leaderboards, achievements): not entitled unless a test says so (the refusal is logged); leaderboards and achievements are kept in memory; answers arrive on a later frame.
 using System;
 using System.Collections.Generic;
 using Oculus.Platform.Models;
@@ -93,7 +93,12 @@ namespace Oculus.Platform
         // A test's own switch: the local user owns the game. Nothing else sets it.
         public static bool entitledForTests;
 
-        public static Request IsUserEntitledToApplication() { return new Request(new Message(!entitledForTests)); }
+        // Refused, the platform says why on the log when the answer arrives.
+        public static Request IsUserEntitledToApplication()
+        {
+            if (!entitledForTests) CallbackRunner.Deliver(() => Debug.LogError("Oculus Platform: the entitlement check failed: the user is not entitled to this application"));
+            return new Request(new Message(!entitledForTests));
+        }
     }
 
     public static class Users

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.XR.Management: the XR plug-in manager of a PC with no headset, so no loader starts unless a test attaches a headset.
+// Stand-in for UnityEngine.XR.Management: the XR plug-in manager; its loader starts only while the stand-in headset is attached (StandIn.XRHeadset).
 using System.Collections;
 
 namespace UnityEngine.XR.Management
@@ -26,15 +26,12 @@ namespace UnityEngine.XR.Management
 
     public sealed class XRManagerSettings : ScriptableObject
     {
-        // A test's own switch: a headset is plugged in, so InitializeLoader finds a loader.
-        public static bool headsetAttachedForTests;
-
         public XRLoader activeLoader { get; private set; }
         public bool isInitializationComplete { get { return activeLoader != null; } }
 
         public IEnumerator InitializeLoader()
         {
-            if (activeLoader == null && headsetAttachedForTests) activeLoader = CreateInstance<XRLoader>();
+            if (activeLoader == null && StandIn.XRHeadset.attached) activeLoader = CreateInstance<XRLoader>();
             yield break;
         }
 
@@ -50,7 +47,11 @@ namespace UnityEngine.XR.Management
     {
         private readonly XRInputSubsystem input = new XRInputSubsystem();
 
-        public bool Start() { return true; }
+        public bool Start()
+        {
+            Debug.Log("[XR] OpenXR started: headset Head Tracking - OpenXR, controllers Oculus Touch Controller OpenXR");
+            return true;
+        }
         public T GetLoadedSubsystem<T>() where T : class { return input as T; }
     }
 }
