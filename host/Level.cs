@@ -45,6 +45,7 @@ namespace Host
             mainPlayer.mainCamera = mainPlayer.mainCameraRoot.AddComponent<Camera>();
             mainPlayer.mainCameraRoot.tag = "MainCamera";
             mainPlayer.uiCamera = Obj("UI Camera", mainPlayerObject.transform).AddComponent<Camera>();
+            Build_VR_Level(mainPlayer);
             mainPlayer.audioVoiceOver = mainPlayerObject.AddComponent<AudioSource>();
             mainPlayerObject.AddComponent<pelsara_VoiceOver>().mainAudio = mainPlayer.audioVoiceOver;
             GameObject pilot = Obj("Pilot", mainPlayerObject.transform);

@@ -69,7 +69,7 @@ namespace Host
             pelsara_Music music = game.AddComponent<pelsara_Music>();
             music.musicSource = game.AddComponent<AudioSource>();
             music.musicTracks = new System.Collections.Generic.List<AudioClip> { Clip("Track 1", 120f), Clip("Track 2", 120f) };
-            pelsara_Controller controller = game.AddComponent<pelsara_Controller>();
+            pelsara_Controller controller = Platform_Controller(game);
             controller.rudderScript = game.AddComponent<pelsara_3dRudder>();
             game.AddComponent<pelsara_Thrustmaster_FlightStick>();
             pelsara_Manager_Events events = game.AddComponent<pelsara_Manager_Events>();
@@ -152,6 +152,7 @@ namespace Host
             Blank_Assets<InputActionReference>(vr);
 
             Build_Windows(ui);
+            Build_VR(ui);
 
             ui.dontDestroyOnLoadObjects = new[] { game, fader, uiObject };
         }

@@ -26,6 +26,7 @@ namespace Tests
             Environment.SetEnvironmentVariable("RCAC_DATA_PATH", dataPath);
             // a new run of the game: its static fields as they start, then its settings loaded on the first frames
             Reset_Statics();
+            UnityEngine.Random.InitState(1);
             pelsara_GlobalVariables.needToLoadSettings = true;
             Host.Scenes.Register();
             Engine.sceneBuilders.AddRange(extraScenes);
