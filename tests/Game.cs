@@ -60,14 +60,32 @@ namespace Tests
         }
 
         // What the `screen` command shows.
-        public static string Screen()
+        public static string Screen() { return Logged("screen"); }
+
+        // What the commands print (the game's log lines and the host's answers).
+        public static string Logged(params string[] commands)
         {
             TextWriter console = Console.Out;
-            StringWriter screen = new StringWriter();
-            Console.SetOut(screen);
-            try { Host.Program.Run("screen"); }
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
+            try { Type(commands); }
             finally { Console.SetOut(console); }
-            return screen.ToString();
+            return log.ToString();
+        }
+
+        // Signed in as "Pilot" (the platform sign-in names the pad's player), into a room of the given match type that he creates,
+        // flying; returns what was logged on the way in.
+        public static string Enter_Match(pelsara_Data_Online_Game.Online_Game_Type type, float timeLimit = 300f)
+        {
+            Start();
+            pelsara_GlobalVariables.gamePadStates[0].controllerName = "Pilot";
+            Type("click Play Online", "frames 400");
+            foreach (pelsara_Data_Online_Game mode in MelriVia.pelsara_Manager_MP.instance.allGameModes)
+            {
+                mode.isActive = mode.typeOfMatch == type;
+                mode.timeLimit = timeLimit;
+            }
+            return Logged("click Create Public Game", "frames 600", "key Return", "frames 60");
         }
     }
 }

@@ -6,24 +6,10 @@ namespace Tests
     // The multiplayer HUD in a room the player created: the scoreboard, the results and awards at round over, and what a kill shows.
     public class MPHudTests
     {
-        // Signed in as "Pilot" (the platform sign-in names the pad's player), into a room of the given match type, flying.
-        private static void Enter_Match(pelsara_Data_Online_Game.Online_Game_Type type, float timeLimit = 300f)
-        {
-            Game.Start();
-            pelsara_GlobalVariables.gamePadStates[0].controllerName = "Pilot";
-            Game.Type("click Play Online", "frames 400");
-            foreach (pelsara_Data_Online_Game mode in pelsara_Manager_MP.instance.allGameModes)
-            {
-                mode.isActive = mode.typeOfMatch == type;
-                mode.timeLimit = timeLimit;
-            }
-            Game.Type("click Create Public Game", "frames 600", "key Return", "frames 60");
-        }
-
         [Fact]
         public void Scoreboard_shows_the_local_row_from_H_the_touch_pad_and_the_menu_and_keeps_the_selection_on_a_board_with_players()
         {
-            Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.TeamDeathMatch);
+            Game.Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.TeamDeathMatch);
             Assert.DoesNotContain("Player Name: Pilot", Game.Screen());
 
             Game.Type("key H", "frames 5");
@@ -50,7 +36,7 @@ namespace Tests
         [Fact]
         public void Round_over_shows_the_winner_then_the_awards_and_Esc_brings_back_the_scoreboard_with_the_rank_bar()
         {
-            Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.FreeForAll, 20f);
+            Game.Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.FreeForAll, 20f);
             Game.Type("frames " + (int)(pelsara_MP_Gameplay.timeLeftInMatch * 60f + 30f));
             string screen = Game.Screen();
             Assert.Equal(pelsara_MP_Gameplay.Gameplay_State.Game_Results, pelsara_MP_Gameplay.currentGameplayState);
@@ -72,7 +58,7 @@ namespace Tests
             Assert.Same(pelsara_UI.instance.rankSprites[0], rank.currentRankImage.sprite);
 
             // a team deathmatch the other side wins by a kill: the host sends the final team scores with the round's end
-            Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.TeamDeathMatch, 20f);
+            Game.Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.TeamDeathMatch, 20f);
             pelsara_Team_Manager.instance.teams[3 - pelsara_MP_Networked_Player.localPlayerTeamID].score = 50;
             Game.Type("frames " + (int)(pelsara_MP_Gameplay.timeLeftInMatch * 60f + 30f));
             Assert.Contains("Victory: Defeat!", Game.Screen());
@@ -81,7 +67,7 @@ namespace Tests
         [Fact]
         public void A_kill_shows_the_killstreak_the_promotion_and_a_combat_token_and_the_host_puts_kills_in_the_kill_feed()
         {
-            Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.TeamDeathMatch);
+            Game.Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.TeamDeathMatch);
             pelsara_GlobalVariables.mpScore = 300;
             pelsara_GlobalVariables.combatPoints = 2450;
 

@@ -11,31 +11,6 @@ namespace Tests
     // Voice chat in a room the player created, the bad-word filter, and reporting a player from the scoreboard.
     public class VoiceAndReportTests
     {
-        // Signed in as "Pilot" (the room is named after him), into a room of the given match type, flying; returns what was logged on the way.
-        private static string Enter_Match(pelsara_Data_Online_Game.Online_Game_Type type, float timeLimit = 300f)
-        {
-            Game.Start();
-            pelsara_GlobalVariables.gamePadStates[0].controllerName = "Pilot";
-            Game.Type("click Play Online", "frames 400");
-            foreach (pelsara_Data_Online_Game mode in pelsara_Manager_MP.instance.allGameModes)
-            {
-                mode.isActive = mode.typeOfMatch == type;
-                mode.timeLimit = timeLimit;
-            }
-            return Logged("click Create Public Game", "frames 600", "key Return", "frames 60");
-        }
-
-        // What the game logs while the commands run.
-        private static string Logged(params string[] commands)
-        {
-            TextWriter console = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetOut(log);
-            try { Game.Type(commands); }
-            finally { Console.SetOut(console); }
-            return log.ToString();
-        }
-
         [DllImport("libc")] private static extern int dup(int fd);
         [DllImport("libc")] private static extern int dup2(int fd, int fd2);
         [DllImport("libc")] private static extern int close(int fd);
@@ -59,7 +34,7 @@ namespace Tests
         [Fact]
         public void Joining_logs_in_to_the_squad_channel_the_local_row_mutes_the_chat_round_over_moves_to_the_lobby_channel_and_leaving_logs_out()
         {
-            string log = Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.TeamDeathMatch, 20f);
+            string log = Game.Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.TeamDeathMatch, 20f);
             string user = pelsara_MP_Networked_Player.localPlayerNetworkID + "_Pilot";
             string squad = "Pilot_" + pelsara_MP_Networked_Player.localPlayerTeamID + "_" + pelsara_MP_Networked_Player.localPlayerSquadID;
             Assert.Contains("VivoxVoice: Logged in as " + user + " (Pilot)", log);
@@ -84,13 +59,13 @@ namespace Tests
             Assert.Contains("Talking Player: Pilot", Game.Screen());
 
             // round over: the room's lobby channel; the next round: the squad's again
-            log = Logged("key H", "frames " + (int)(pelsara_MP_Gameplay.timeLeftInMatch * 60f + 30f));
+            log = Game.Logged("key H", "frames " + (int)(pelsara_MP_Gameplay.timeLeftInMatch * 60f + 30f));
             Assert.Contains("VivoxVoice: Left channel " + squad + "\nVivoxVoice: Joined channel Pilot\n", log.Replace("\r", ""));
-            log = Logged("frames 900");
+            log = Game.Logged("frames 900");
             Assert.Contains("VivoxVoice: Joined channel " + squad, log);
 
             // quitting to the lobby leaves the room: out of the channel, logged out
-            log = Logged("hold Command", "frames 2", "release Command", "frames 30", "click Quit To Menu", "frames 30", "click Yes", "frames 400");
+            log = Game.Logged("hold Command", "frames 2", "release Command", "frames 30", "click Quit To Menu", "frames 30", "click Yes", "frames 400");
             Assert.Contains("VivoxVoice: Left channel " + squad, log);
             Assert.Contains("VivoxVoice: Logged out " + user, log);
         }
@@ -128,7 +103,7 @@ namespace Tests
         [Fact]
         public void Y_on_a_remote_row_opens_the_report_B_cancels_A_sends_it_through_Plugin_HTTP_and_a_reported_player_is_not_reported_again()
         {
-            Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.FreeForAll);
+            Game.Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.FreeForAll);
             // a player on a console joins (the host's list holds Windows and Oculus only: the console is added to it)
             pelsara_Manager_Hardware_Platforms platforms = pelsara_Manager_Hardware_Platforms.instance;
             pelsara_Data_Hardware_Platform console = ScriptableObject.CreateInstance<pelsara_Data_Hardware_Platform>();
