@@ -104,6 +104,8 @@ namespace Host
             ui.noticeCanvasGroup = Obj("Notice", uiObject.transform).AddComponent<CanvasGroup>();
             ui.msg = Label("Notice Text", ui.noticeCanvasGroup.transform, "");
             ui.roundOverScreen = Obj("Round Over", uiObject.transform);
+            ui.imageBack = Images("Back Button", ui.roundOverScreen.transform, 1)[0];
+            ui.platformIconsBackDeafult = Asset<pelsara_Data_Icon_UI>("Back Icon");
             ui.roundOverCanvasGroup = ui.roundOverScreen.AddComponent<CanvasGroup>();
             ui.statsLabel = Label("Round Stats Labels", ui.roundOverScreen.transform, "");
             ui.stats = Label("Round Stats", ui.roundOverScreen.transform, "");

@@ -47,6 +47,7 @@ public class pelsara_BombDropUI : MonoBehaviour
 
     void Start()
     {
+        Update_Sprites_For_Platform();
         if (pelsara_MainPlayer.instance != null)
         {
             mainCanvas.worldCamera = pelsara_MainPlayer.instance.uiCamera;

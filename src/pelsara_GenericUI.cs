@@ -59,6 +59,7 @@ public class pelsara_GenericUI : MonoBehaviour
 
     void Start()
     {
+        Update_Sprites_For_Platform();
         if (pelsara_MainPlayer.instance != null)
         {
             mainCanvas.worldCamera = pelsara_MainPlayer.instance.uiCamera;

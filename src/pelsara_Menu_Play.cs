@@ -87,6 +87,7 @@ public class pelsara_Menu_Play : MonoBehaviour
 
 	private void Start()
 	{
+		Update_Sprites_For_Platform();
 		initDone = true;
 		pelsara_Main_Game.instance.cb_SettingsLoaded += Update_Screen_Items;
 	}

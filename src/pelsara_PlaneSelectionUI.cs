@@ -72,6 +72,7 @@ public class pelsara_PlaneSelectionUI : MonoBehaviour
 
     void Start()
     {
+        Update_Sprites_For_Platform();
         Init_PlaneSelectionUI();
         Hide_PlaneSelection();
         Set_Locked_Text();

@@ -23,6 +23,7 @@ public class PELSARA_UI_Controls : MonoBehaviour
     void Awake()
     {
         instance = this;
+        Update_Sprites_For_Platform();
     }
 
     void Update()

@@ -83,7 +83,7 @@ namespace Tests
         }
 
         [Fact]
-        public void On_PS5_the_dualsense_pad_drives_the_menus_and_the_players_icon_is_the_PS5_one()
+        public void On_PS5_the_dualsense_pad_drives_the_menus_and_the_button_icons_are_the_PS5_ones()
         {
             Start_With(false, platformType.Playstation5, () =>
             {
@@ -92,9 +92,8 @@ namespace Tests
                 Game.Type("key Joystick1Button0", "frames 300");
                 Assert.True(SceneManager.GetSceneByBuildIndex(Host.Scenes.FirstMap).isLoaded);
 
-                Assert.Same(pelsara_Manager_Hardware_Platforms.instance.platforms[(int)platformType.Playstation5].platformIconScoreboard,
-                    pelsara_Manager_Hardware_Platforms.instance.Set_Sprite_For_Platform(pelsara_MP_Networked_Player.localPlayerHardwarePlatformIndex,
-                        pelsara_Manager_Hardware_Platforms.platform_button.platformScoreboard));
+                // the plane selection shows the PS5 pad's buttons
+                Assert.True(pelsara_PlaneSelectionUI.instance.buttonPS5.enabled && !pelsara_PlaneSelectionUI.instance.buttonPC.enabled);
             });
         }
     }
