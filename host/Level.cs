@@ -177,29 +177,23 @@ namespace Host
             GameObject hudObject = Obj("HUD");
             hudObject.tag = "UI";
             Transform hud = hudObject.transform;
-            GameObject hiddenItemObject = Obj("Hidden Item Window", hud);
-            pelsara_Window_HiddenItem hiddenItem = hiddenItemObject.AddComponent<pelsara_Window_HiddenItem>();
-            hiddenItem.mainPanelScript = Panel("Hidden Item Panel", hiddenItemObject.transform, false);
+            pelsara_Window_HiddenItem hiddenItem = Window<pelsara_Window_HiddenItem>("Hidden Item", hud);
             hiddenItem.mainText = LabelUGUI("Hidden Item Text", hiddenItem.mainPanelScript.transform, "");
-            hiddenItem.mainAudio = hiddenItemObject.AddComponent<AudioSource>();
+            hiddenItem.mainAudio = hiddenItem.gameObject.AddComponent<AudioSource>();
             hiddenItem.mainAudioClip = Clip("Hidden Item", 1f);
 
             CanvasTextNotification notification = Obj("Notification", hud).AddComponent<CanvasTextNotification>();
             notification.mainText = Label("Notification Text", notification.transform, "");
             notification.mainImage = Images("Notification Image", notification.transform, 1)[0];
 
-            GameObject pointsObject = Obj("Points Window", hud);
-            pelsara_Window_Points points = pointsObject.AddComponent<pelsara_Window_Points>();
-            points.mainPanelScript = Panel("Points Panel", pointsObject.transform, false);
+            pelsara_Window_Points points = Window<pelsara_Window_Points>("Points", hud);
             points.mainText = LabelUGUI("Points Earned", points.mainPanelScript.transform, "");
-            points.mainAudio = pointsObject.AddComponent<AudioSource>();
+            points.mainAudio = points.gameObject.AddComponent<AudioSource>();
             points.mainAudioClip = Clip("Points", 1f);
 
-            GameObject tokenObject = Obj("New Token Window", hud);
-            pelsara_Window_NewToken token = tokenObject.AddComponent<pelsara_Window_NewToken>();
-            token.mainPanelScript = Panel("New Token Panel", tokenObject.transform, false);
+            pelsara_Window_NewToken token = Window<pelsara_Window_NewToken>("New Token", hud);
             LabelUGUI("New Token", token.mainPanelScript.transform, "New Token Earned!");
-            token.mainAudio = tokenObject.AddComponent<AudioSource>();
+            token.mainAudio = token.gameObject.AddComponent<AudioSource>();
             token.mainAudioClip = Clip("Token", 1f);
 
             // stars, one a requirement met: time trial in seconds (the best first), the others in points (the least first)
@@ -251,6 +245,13 @@ namespace Host
 
         private static GameObject Prefab(string name) { return Obj(name, prefabs); }
 
+        // A HUD window ("NAME Window") with its hidden panel ("NAME Panel").
+        private static T Window<T>(string name, Transform hud) where T : MelriVia.pelsara_Window
+        {
+            T window = Obj(name + " Window", hud).AddComponent<T>();
+            window.mainPanelScript = Panel(name + " Panel", window.transform, false);
+            return window;
+        }
 
         private static GameObject Model(string name, Transform parent)
         {

@@ -77,11 +77,9 @@ namespace Host
             results.planeLocation = Obj("Champion Plane", champion).transform;
 
             // the awards earned this round one after the other, then the combat tokens (Esc closes it, and the scoreboard shows again)
-            GameObject awardsObject = Obj("Awards Window", hud);
-            pelsara_Window_MP_Awards awards = awardsObject.AddComponent<pelsara_Window_MP_Awards>();
-            awards.mainPanelScript = Panel("Awards Panel", awardsObject.transform, false);
+            pelsara_Window_MP_Awards awards = Window<pelsara_Window_MP_Awards>("Awards", hud);
             panel = awards.mainPanelScript.transform;
-            awards.mainAudio = awardsObject.AddComponent<AudioSource>();
+            awards.mainAudio = awards.gameObject.AddComponent<AudioSource>();
             awards.mainAudio.clip = Clip("Award", 1f);
             awards.headerText = Label("Award Header", panel, "Award Earned");
             awards.mainText = Label("Award", panel, "");
@@ -108,38 +106,30 @@ namespace Host
             }
 
             // the notices: killstreak, promotion, combat token, the crown ("Ace") and keeping it, and the special ability earned
-            GameObject killstreakObject = Obj("Killstreak Window", hud);
-            pelsara_Window_Killstreak killstreak = killstreakObject.AddComponent<pelsara_Window_Killstreak>();
-            killstreak.mainPanelScript = Panel("Killstreak Panel", killstreakObject.transform, false);
+            pelsara_Window_Killstreak killstreak = Window<pelsara_Window_Killstreak>("Killstreak", hud);
             LabelUGUI("Killstreak", killstreak.mainPanelScript.transform, "Killstreak");
             killstreak.mainText = LabelUGUI("Killstreak Count", killstreak.mainPanelScript.transform, "");
-            killstreak.mainSystem = killstreakObject.AddComponent<ParticleSystem>();
-            killstreak.mainAudio = killstreakObject.AddComponent<AudioSource>();
+            killstreak.mainSystem = killstreak.gameObject.AddComponent<ParticleSystem>();
+            killstreak.mainAudio = killstreak.gameObject.AddComponent<AudioSource>();
             killstreak.mainAudioClip = Clip("Killstreak", 1f);
 
-            GameObject promotionObject = Obj("Promotion Window", hud);
-            pelsara_Window_Promotion promotion = promotionObject.AddComponent<pelsara_Window_Promotion>();
-            promotion.mainPanelScript = Panel("Promotion Panel", promotionObject.transform, false);
+            pelsara_Window_Promotion promotion = Window<pelsara_Window_Promotion>("Promotion", hud);
             LabelUGUI("Promotion", promotion.mainPanelScript.transform, "Promoted!");
             promotion.mainImage = Images("New Rank", promotion.mainPanelScript.transform, 1)[0];
-            promotion.mainSystem = promotionObject.AddComponent<ParticleSystem>();
-            promotion.mainAudio = promotionObject.AddComponent<AudioSource>();
+            promotion.mainSystem = promotion.gameObject.AddComponent<ParticleSystem>();
+            promotion.mainAudio = promotion.gameObject.AddComponent<AudioSource>();
             promotion.mainAudioClip = Clip("Promotion", 1f);
 
-            GameObject combatTokenObject = Obj("Combat Token Window", hud);
-            pelsara_Window_Combat_Token combatToken = combatTokenObject.AddComponent<pelsara_Window_Combat_Token>();
-            combatToken.mainPanelScript = Panel("Combat Token Panel", combatTokenObject.transform, false);
+            pelsara_Window_Combat_Token combatToken = Window<pelsara_Window_Combat_Token>("Combat Token", hud);
             LabelUGUI("Combat Token", combatToken.mainPanelScript.transform, "Combat Token Earned!");
-            combatToken.mainSystem = combatTokenObject.AddComponent<ParticleSystem>();
-            combatToken.mainAudio = combatTokenObject.AddComponent<AudioSource>();
+            combatToken.mainSystem = combatToken.gameObject.AddComponent<ParticleSystem>();
+            combatToken.mainAudio = combatToken.gameObject.AddComponent<AudioSource>();
             combatToken.mainAudioClip = Clip("Combat Token", 1f);
 
-            GameObject aceObject = Obj("Ace Window", hud);
-            pelsara_Window_Ace ace = aceObject.AddComponent<pelsara_Window_Ace>();
-            ace.mainPanelScript = Panel("Ace Panel", aceObject.transform, false);
+            pelsara_Window_Ace ace = Window<pelsara_Window_Ace>("Ace", hud);
             panel = ace.mainPanelScript.transform;
             // the notice fades in and out (the window sets the fade back to hidden each time it shows)
-            pelsara_Panel_Transition_fade fade = aceObject.AddComponent<pelsara_Panel_Transition_fade>();
+            pelsara_Panel_Transition_fade fade = ace.gameObject.AddComponent<pelsara_Panel_Transition_fade>();
             fade.mainTransform = panel;
             fade.mainGroup = panel.gameObject.AddComponent<CanvasGroup>();
             fade.mainUiPanel = ace.mainPanelScript;
@@ -150,7 +140,7 @@ namespace Host
             ace.labelSecondUs = LabelUGUI("Ace Us Keep", panel, "Keep the crown");
             ace.playerName = LabelUGUI("Ace Name", panel, "");
             ace.mainImage = Images("Ace Rank", panel, 1)[0];
-            ace.mainAudio = aceObject.AddComponent<AudioSource>();
+            ace.mainAudio = ace.gameObject.AddComponent<AudioSource>();
             ace.mainAudioClip = Clip("Ace", 1f);
 
             GameObject crownObject = Obj("Keep The Crown Window", hud);
@@ -163,13 +153,11 @@ namespace Host
             crown.mainAudio = crownObject.AddComponent<AudioSource>();
             crown.failedToKeep = Clip("Crown Lost", 1f);
 
-            GameObject scanObject = Obj("Special Ability Window", hud);
-            pelsara_Window_MP_Scan scan = scanObject.AddComponent<pelsara_Window_MP_Scan>();
-            scan.mainPanelScript = Panel("Special Ability Panel", scanObject.transform, false);
+            pelsara_Window_MP_Scan scan = Window<pelsara_Window_MP_Scan>("Special Ability", hud);
             scan.mainText = LabelUGUI("Special Ability Uses", scan.mainPanelScript.transform, "");
             scan.abilitySprite = Images("Special Ability", scan.mainPanelScript.transform, 1)[0];
-            scan.mainSystem = scanObject.AddComponent<ParticleSystem>();
-            scan.mainAudio = scanObject.AddComponent<AudioSource>();
+            scan.mainSystem = scan.gameObject.AddComponent<ParticleSystem>();
+            scan.mainAudio = scan.gameObject.AddComponent<AudioSource>();
             scan.mainAudioClip = Clip("Special Ability Earned", 1f);
 
             // reporting the player selected on the scoreboard (Y): A or Return sends, B or Esc cancels

@@ -113,14 +113,7 @@ namespace Host
             lobby.allButtons = new[] { lobby.buttonJoinGame, joinRandom, createPublic, createPrivate, leave, crossPlay, lobby.buttonQuit };
             lobby.buttonHandler = Handler(lobbyObject, buttons);
             // layout 0 on most platforms, layout 1 on Xbox and PlayStation, where the cross play warning shows too
-            lobby.buttonLayout = lobbyObject.AddComponent<pelsara_Button_Layout>();
-            lobby.buttonLayout.buttons = new pelsara_Button[lobby.allButtons.Length];
-            for (int i = 0; i < lobby.allButtons.Length; i++)
-            {
-                lobby.buttonLayout.buttons[i] = lobby.allButtons[i].gameObject.AddComponent<pelsara_Button>();
-                lobby.buttonLayout.buttons[i].ButtonRootObject = lobby.allButtons[i].gameObject;
-            }
-            lobby.buttonLayout.buttonLayouts = new[] { Layout(buttons, null), Layout(buttons, null) };
+            lobby.buttonLayout = Button_Layout(lobbyObject, buttons, null, null);
         }
 
         // A remote player's plane, as the other players' planes appear: the model with its propeller, its collider and PhotonView.

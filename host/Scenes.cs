@@ -317,14 +317,7 @@ namespace Host
             Button("Scores", panel, inGame.Button_Scores);
             Button("Quit To Menu", panel, inGame.Button_Quit);
             // layout 0 offline (no scores), layout 1 online
-            inGame.mainButtonLayout = inGameObject.AddComponent<pelsara_Button_Layout>();
-            inGame.mainButtonLayout.buttons = new pelsara_Button[panel.childCount];
-            for (int i = 0; i < panel.childCount; i++)
-            {
-                inGame.mainButtonLayout.buttons[i] = panel.GetChild(i).gameObject.AddComponent<pelsara_Button>();
-                inGame.mainButtonLayout.buttons[i].ButtonRootObject = panel.GetChild(i).gameObject;
-            }
-            inGame.mainButtonLayout.buttonLayouts = new[] { Layout(panel, "Scores"), Layout(panel, null) };
+            inGame.mainButtonLayout = Button_Layout(inGameObject, panel, "Scores", null);
         }
 
         // ---- scene 1: the loading screen ----
@@ -413,6 +406,20 @@ namespace Host
             Toggle toggle = go.AddComponent<Toggle>();
             go.AddComponent<Button>().onClick.AddListener(onClick);
             return toggle;
+        }
+
+        // The panel's buttons as pelsara_Buttons, with a layout for each name given: the button of that name hidden (null: none).
+        private static pelsara_Button_Layout Button_Layout(GameObject window, Transform panel, params string[] hidden)
+        {
+            pelsara_Button_Layout buttonLayout = window.AddComponent<pelsara_Button_Layout>();
+            buttonLayout.buttons = new pelsara_Button[panel.childCount];
+            for (int i = 0; i < panel.childCount; i++)
+            {
+                buttonLayout.buttons[i] = panel.GetChild(i).gameObject.AddComponent<pelsara_Button>();
+                buttonLayout.buttons[i].ButtonRootObject = panel.GetChild(i).gameObject;
+            }
+            buttonLayout.buttonLayouts = System.Array.ConvertAll(hidden, name => Layout(panel, name));
+            return buttonLayout;
         }
 
         // Every button of the panel enabled and shown, but the hidden one; navigation straight down the list.
