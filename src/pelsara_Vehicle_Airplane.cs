@@ -606,6 +606,7 @@ public class pelsara_Vehicle_Airplane : MonoBehaviour
         Set_Projectile_Owner(rocket);
         rocket.rocketStatus = pelsara_Projectile.Projectile_Status.Ready;
         rocket.Fire();
+        pelsara_RCAC.instance.Send_Message_Rocket_Fired(rocket.mainTransform.position, rocket.mainTransform.forward);
         Ignore_Plane_Collisions(rocket.mainCollider);
     }
 
@@ -617,6 +618,7 @@ public class pelsara_Vehicle_Airplane : MonoBehaviour
         bomb.bombStatus = pelsara_Projectile.Projectile_Status.Ready;
         bomb.Fire();
         bomb.Set_Starting_Speed(mainRigidbody.velocity);
+        pelsara_RCAC.instance.Send_Message_Bomb_Dropped(bomb.mainTransform.position, bomb.mainTransform.forward);
         Ignore_Plane_Collisions(bomb.mainCollider);
     }
 

@@ -108,6 +108,9 @@ namespace Tests
                 (pelsara_Data_SpecialAbility.Ability_ID.Bombs, () => plane.abilityBombs[1].bombStatus == pelsara_Projectile.Projectile_Status.Fired),
                 (pelsara_Data_SpecialAbility.Ability_ID.Smoke_Canister, () => Object.FindObjectsOfType<ParticleSystem>().Any(p => p.name == "Smoke" && p.isPlaying)),
             };
+            // what this plane fires goes to the other players only: this client's pools for the remote planes stay still
+            System.Func<pelsara_Projectile[]> remoteFired = () => Object.FindObjectsOfType<pelsara_Projectile>().Where(p => !plane.rockets.Contains(p) && !plane.abilityBombs.Contains(p)
+                && (p is pelsara_Projectile_Rocket r && r.rocketStatus == pelsara_Projectile.Projectile_Status.Fired || p is pelsara_Projectile_Bomb b && b.bombStatus == pelsara_Projectile.Projectile_Status.Fired)).ToArray();
             foreach ((pelsara_Data_SpecialAbility.Ability_ID id, System.Func<bool> effect) in abilities)
             {
                 pelsara_Data_SpecialAbility ability = ScriptableObject.CreateInstance<pelsara_Data_SpecialAbility>();
@@ -118,10 +121,23 @@ namespace Tests
                 Assert.False(effect(), id.ToString());
                 Game.Type("hold Action4", "frames 2", "release Action4", "frames 2");
                 Assert.True(effect(), id.ToString());
+                Assert.Empty(remoteFired());
                 Game.Type("frames 150");
                 Assert.False(pelsara_Window_MP_Scan.abilityActive, id.ToString());
             }
             Assert.False(plane.extraWeapons.Any(w => w.enabled) || plane.rearGunner.enabled || plane.damageReceiver.damageMultiplier != 1f);
+
+            // a rocket and a bomb of player 1, as his game sends them, fly from those pools where he fired them
+            PhotonView game = pelsara_RCAC.instance.GetComponent<PhotonView>();
+            Vector3 position = plane.mainTransform.position + Vector3.up * 40f;
+            game.RPC("rpc_Rocket_Fired", RpcTarget.All, 1, position, Vector3.forward);
+            game.RPC("rpc_Bomb_Dropped", RpcTarget.All, 1, position + Vector3.right * 20f, Vector3.forward);
+            Game.Type("frames 1");
+            pelsara_Projectile[] fired = remoteFired();
+            Assert.Equal(2, fired.Length);
+            Assert.True(Vector3.Distance(fired.OfType<pelsara_Projectile_Rocket>().Single().mainTransform.position, position) < 2f);
+            Assert.True(fired.OfType<pelsara_Projectile_Rocket>().Single().mainRigidbody.velocity.z > 0f);
+            Assert.True(Vector3.Distance(fired.OfType<pelsara_Projectile_Bomb>().Single().mainTransform.position, position + Vector3.right * 20f) < 2f);
         }
 
         [Fact]

@@ -64,6 +64,8 @@ namespace MelriVia
         public void Send_Message_Rear_Gunner_InActive() { Send("rpc_Rear_Gunner_Status", false); }
         public void Send_Message_Rear_Gunner_Is_Targeting_Player(int onlineIndex) { Send("rpc_Rear_Gunner_Target", onlineIndex); }
         public void Send_Message_Smoke_Canister_Released() { Send("rpc_Smoke_Canister_Released"); }
+        public void Send_Message_Rocket_Fired(Vector3 position, Vector3 forward) { Send("rpc_Rocket_Fired", position, forward); }
+        public void Send_Message_Bomb_Dropped(Vector3 position, Vector3 forward) { Send("rpc_Bomb_Dropped", position, forward); }
         public void Send_Notice_Crown_Not_Active() { Send("rpc_Crown_Owner", -1); }
         public void Send_Remote_Player_Notice_They_Took_The_Crown(int networkID) { Send("rpc_Crown_Owner", networkID); }
 
@@ -102,6 +104,18 @@ namespace MelriVia
         private void rpc_Smoke_Canister_Released(int senderOnlineIndex)
         {
             if (pelsara_RCAC_MP.instance != null) pelsara_RCAC_MP.instance.Remote_Player_Released_Smoke_Canister(senderOnlineIndex);
+        }
+
+        [PunRPC]
+        private void rpc_Rocket_Fired(int senderOnlineIndex, Vector3 position, Vector3 forward)
+        {
+            if (pelsara_RCAC_MP.instance != null) pelsara_RCAC_MP.instance.Remote_Player_Fired_A_Rocket(senderOnlineIndex, position, forward);
+        }
+
+        [PunRPC]
+        private void rpc_Bomb_Dropped(int senderOnlineIndex, Vector3 position, Vector3 forward)
+        {
+            if (pelsara_RCAC_MP.instance != null) pelsara_RCAC_MP.instance.Remote_Player_Dropped_A_Bomb(senderOnlineIndex, position, forward);
         }
 
         [PunRPC]
