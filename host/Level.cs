@@ -12,9 +12,17 @@ namespace Host
     public static partial class Scenes
     {
         // name, top speed (m/s) and lift (the wings carry the plane from sqrt(9.81 / lift) m/s)
-        public static readonly string[] planeNames = { "Trainer", "Racer", "Glider" };
-        private static readonly pelsara_Data_SpecialAbility.Ability_ID[] planeAbilities = { pelsara_Data_SpecialAbility.Ability_ID.Speed_Boost, pelsara_Data_SpecialAbility.Ability_ID.Extra_MachineGuns, pelsara_Data_SpecialAbility.Ability_ID.Smoke_Canister };
-        private static readonly float[] planeTopSpeeds = { 20f, 50f, 15f }, planeLift = { 0.07f, 0.012f, 0.1f };
+        // ability in multiplayer, and price in combat tokens to unlock it there (multiplayer unlocks planes 0, 4 and 5 by default)
+        public static readonly string[] planeNames = { "Trainer", "Racer", "Glider", "Sport", "Fighter", "Stunt", "Spotter", "Two Seater", "Warbird", "Bomber" };
+        private static readonly pelsara_Data_SpecialAbility.Ability_ID[] planeAbilities =
+        {
+            pelsara_Data_SpecialAbility.Ability_ID.Speed_Boost, pelsara_Data_SpecialAbility.Ability_ID.Extra_MachineGuns, pelsara_Data_SpecialAbility.Ability_ID.Smoke_Canister,
+            pelsara_Data_SpecialAbility.Ability_ID.EMP, pelsara_Data_SpecialAbility.Ability_ID.Rockets, pelsara_Data_SpecialAbility.Ability_ID.Trade_Off,
+            pelsara_Data_SpecialAbility.Ability_ID.Radar, pelsara_Data_SpecialAbility.Ability_ID.Rear_Gunner, pelsara_Data_SpecialAbility.Ability_ID.Explosive_Rounds,
+            pelsara_Data_SpecialAbility.Ability_ID.Bombs,
+        };
+        private static readonly float[] planeTopSpeeds = { 20f, 50f, 15f, 30f, 40f, 35f, 20f, 25f, 45f, 25f }, planeLift = { 0.07f, 0.012f, 0.1f, 0.04f, 0.02f, 0.03f, 0.08f, 0.05f, 0.015f, 0.05f };
+        private static readonly int[] planeCombatTokens = { 0, 1, 1, 1, 0, 0, 1, 1, 1, 1 };
 
         private static Transform prefabs;
 
@@ -70,7 +78,7 @@ namespace Host
             for (int i = 0; i < planeNames.Length; i++)
             {
                 gameManager.planePrefabs[i] = Plane_Prefab(planeNames[i], planeTopSpeeds[i], planeLift[i]);
-                planeManager.planes[i] = new pelsara_Plane_Manager.Plane_Info { staticModel = Model(planeNames[i] + " Model", prefabs), specialAbility = Ability(planeAbilities[i]) };
+                planeManager.planes[i] = new pelsara_Plane_Manager.Plane_Info { staticModel = Model(planeNames[i] + " Model", prefabs), specialAbility = Ability(planeAbilities[i]), combatTokensRequired = planeCombatTokens[i] };
                 GameObject carouselModel = Model(planeNames[i] + " Carousel", prefabs);
                 carouselModel.AddComponent<pelsara_PlaneSelect_Plane>().mainTransform = carouselModel.transform;
                 selection.planePrefabs[i] = carouselModel;

@@ -62,6 +62,30 @@ namespace Tests
             Assert.Equal("Racer(Clone)", Plane().gameObject.name);
             Assert.Equal(0, pelsara_GlobalVariables.tokens);
             Assert.Equal(1, PlayerPrefs.GetInt("plane1Unlocked", 0));
+            Assert.False(pelsara_GlobalVariables.playerScores[0].awardEarned[18]);
+
+            // the last locked one of the ten, the Bomber (two to the right of the Racer): unlocking it earns award 18
+            for (int i = 2; i < 9; i++) { pelsara_GlobalVariables.planeUnlocked[i] = true; }
+            pelsara_GlobalVariables.tokens = 1;
+            Game.Type("key Backspace", "frames 30", "key RightArrow", "frames 40", "key RightArrow", "frames 40", "key Return", "frames 30", "click Yes", "frames 200");
+            Assert.Equal("Bomber(Clone)", Plane().gameObject.name);
+            Assert.True(pelsara_GlobalVariables.playerScores[0].awardEarned[18]);
+        }
+
+        [Fact]
+        public void Online_a_locked_plane_needs_its_combat_tokens_and_unlocking_spends_them()
+        {
+            Game.Enter_Match(pelsara_Data_Online_Game.Online_Game_Type.TeamDeathMatch);
+            Game.Type("key Backspace", "frames 30", "key LeftArrow", "frames 40", "key Return", "frames 30");
+            Assert.Contains("Info Text: You need more combat tokens to unlock this plane.", Game.Screen());
+            Assert.Null(Plane());
+
+            Game.Type("key Escape", "frames 30");
+            pelsara_GlobalVariables.combatTokens = 1;
+            Game.Type("key Return", "frames 30", "click Yes", "frames 200");
+            Assert.Equal("Racer(Clone)", Plane().gameObject.name);
+            Assert.Equal(0, pelsara_GlobalVariables.combatTokens);
+            Assert.True(pelsara_GlobalVariables.planeUnlockedMultiplayer[1]);
         }
 
         [Fact]
