@@ -127,17 +127,20 @@ namespace Tests
             }
             Assert.False(plane.extraWeapons.Any(w => w.enabled) || plane.rearGunner.enabled || plane.damageReceiver.damageMultiplier != 1f);
 
-            // a rocket and a bomb of player 1, as his game sends them, fly from those pools where he fired them
+            // a rocket and two bombs of player 1, as his game sends them, fly from those pools where he fired them, each bomb along its own direction
             PhotonView game = pelsara_RCAC.instance.GetComponent<PhotonView>();
             Vector3 position = plane.mainTransform.position + Vector3.up * 40f;
             game.RPC("rpc_Rocket_Fired", RpcTarget.All, 1, position, Vector3.forward);
             game.RPC("rpc_Bomb_Dropped", RpcTarget.All, 1, position + Vector3.right * 20f, Vector3.forward);
-            Game.Type("frames 1");
+            game.RPC("rpc_Bomb_Dropped", RpcTarget.All, 1, position + Vector3.left * 20f, Vector3.back);
+            Game.Type("frames 2");
             pelsara_Projectile[] fired = remoteFired();
-            Assert.Equal(2, fired.Length);
+            Assert.Equal(3, fired.Length);
             Assert.True(Vector3.Distance(fired.OfType<pelsara_Projectile_Rocket>().Single().mainTransform.position, position) < 2f);
             Assert.True(fired.OfType<pelsara_Projectile_Rocket>().Single().mainRigidbody.velocity.z > 0f);
-            Assert.True(Vector3.Distance(fired.OfType<pelsara_Projectile_Bomb>().Single().mainTransform.position, position + Vector3.right * 20f) < 2f);
+            pelsara_Projectile_Bomb[] bombs = fired.OfType<pelsara_Projectile_Bomb>().OrderByDescending(b => b.mainTransform.position.x).ToArray();
+            Assert.True(Vector3.Distance(bombs[0].mainTransform.position, position + Vector3.right * 20f) < 2f);
+            Assert.True(bombs[0].mainRigidbody.velocity.z > 0f && bombs[1].mainRigidbody.velocity.z < 0f);
         }
 
         [Fact]

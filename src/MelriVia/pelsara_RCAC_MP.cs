@@ -224,6 +224,7 @@ namespace MelriVia
                         bombScripts[bombPoolIndex].Fire();
                         bombPoolIndex = (bombPoolIndex + 1 < bombPool.Length) ? bombPoolIndex = bombPoolIndex + 1 : bombPoolIndex = 0;
                         bombPositionList.RemoveAt(0);
+                        bombDirectionList.RemoveAt(0);
                         onlineIndexBomb.RemoveAt(0);
                     }
                 }
