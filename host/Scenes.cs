@@ -439,8 +439,10 @@ namespace Host
         private static pelsara_Button_Handler Handler(GameObject window, Transform panel)
         {
             pelsara_Button_Handler handler = window.AddComponent<pelsara_Button_Handler>();
-            handler.buttons = new GameObject[panel.childCount];
-            for (int i = 0; i < panel.childCount; i++) handler.buttons[i] = panel.GetChild(i).gameObject;
+            System.Collections.Generic.List<GameObject> pressable = new System.Collections.Generic.List<GameObject>();
+            for (int i = 0; i < panel.childCount; i++)
+                if (panel.GetChild(i).GetComponent<Button>() != null) pressable.Add(panel.GetChild(i).gameObject);
+            handler.buttons = pressable.ToArray();
             handler.startButton = handler.buttons.Length > 0 ? handler.buttons[0] : null;
             return handler;
         }
