@@ -32,8 +32,8 @@ namespace Tests
             machineGun.weaponItem.ammoClip.capacity = 20;
             machineGun.ammoAmount = 40;
             pelsara_Damage_Object target = Object.FindObjectOfType<pelsara_Damage_Object>();
-            int destroyed = 0;
-            target.reportObjectDestroyed += (player, team, type, weapon, collider) => destroyed++;
+            int destroyed = 0, destroyedByTeam = -1;
+            target.reportObjectDestroyed += (player, team, type, weapon, collider) => { destroyed++; destroyedByTeam = team; };
             Game.Type("key Return", "frames 5");
             MelriVia.pelsara_Weapon gun = GameManager.instance.mainPlaneScript.planeWeapons[0];
             int shots = 0;
@@ -49,6 +49,7 @@ namespace Tests
             Game.Type("frames 60");
             Assert.False(target.gameObject.activeInHierarchy);
             Assert.Equal(1, destroyed);
+            Assert.Equal(pelsara_MP_Networked_Player.localPlayerTeamID, destroyedByTeam);
 
             // the clip runs out and the gun reloads from the inventory; once that is empty too, the gun fires no more
             Game.Type("frames 60", "release Mouse0");

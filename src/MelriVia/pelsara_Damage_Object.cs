@@ -51,7 +51,7 @@ namespace MelriVia
 			{
 				if (damageReceived[a] == damageType)
 				{
-					Apply_Direct_Damage(damage, sourcePlayerIndex, teamID, damageType, damageInstrumentIndex, colliderType);
+					Apply_Direct_Damage(damage, sourcePlayerIndex, sourceTeamID, damageType, damageInstrumentIndex, colliderType);
 					return;
 				}
 			}
