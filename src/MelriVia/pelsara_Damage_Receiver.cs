@@ -327,7 +327,14 @@ namespace MelriVia
 			//apply damage locally
 			//if it's a fatal damage the incoming damageAmount will be negative, so just change it to the max we can handle
 			
-			Apply_Damage(damageAmount < 0 ? maxHealth : damageAmount, damageType, localSourceIndex, localTeamIndex, damageInstrumentIndex, pelsara_Damage.damgeColliderType.normal);
+			if (damageAmount < 0)
+			{
+				Apply_Direct_Damage(maxHealth + currentHealth + (armorCurrentAmount > 0 ? armorCurrentAmount : 0), localSourceIndex, localTeamIndex, damageType, damageInstrumentIndex, pelsara_Damage.damgeColliderType.normal);
+			}
+			else
+			{
+				Apply_Damage(damageAmount, damageType, localSourceIndex, localTeamIndex, damageInstrumentIndex, pelsara_Damage.damgeColliderType.normal);
+			}
 			
 		}
 		
@@ -345,7 +352,7 @@ namespace MelriVia
 		
 		public void Receive_Damage_From_Outside_Source( float damage, int playerIndex, int teamID, pelsara_Variables.Damage_Type damageType, int damageInstrumentIndex )
 		{
-			if (!invincible)
+			if (!invincible && currentHealth > 0)
 			{
 				Apply_Direct_Damage(damage, playerIndex, teamID, damageType, damageInstrumentIndex, pelsara_Damage.damgeColliderType.normal);
 			}
