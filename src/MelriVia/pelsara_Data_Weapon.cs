@@ -91,6 +91,14 @@ namespace MelriVia
 			reloadTime = currentWeaponVariable.reloadTime;
 			shellEjectSpeed = currentWeaponVariable.shellEjectSpeed; // how fast does the shell leave the gun -80
 			accuracyDegradationPerShot = currentWeaponVariable.accuracyDegradationPerShot; // amount of accuracy loss per shot
+			accuracyDegradationTime = currentWeaponVariable.accuracyDegradationTime;
+			shellEjectAgularRotationRandom = currentWeaponVariable.shellEjectAgularRotationRandom;
+			shellEjectVelocityRandom = currentWeaponVariable.shellEjectVelocityRandom;
+			weaponStartingScale = currentWeaponVariable.weaponStartingScale;
+			colliderDimensions = currentWeaponVariable.colliderDimensions;
+			colliderPosition = currentWeaponVariable.colliderPosition;
+			autoPickup = currentWeaponVariable.autoPickup;
+			playInOrder = currentWeaponVariable.playInOrder;
 			baseSpread = currentWeaponVariable.baseSpread;  //spread
 			recoilForce = currentWeaponVariable.recoilForce;
 			baseDamageModifier = currentWeaponVariable.baseDamageModifier;
