@@ -55,7 +55,7 @@ namespace MelriVia
                     }
                     
                     //if sound array null, leave early
-                    if (soundArray == null)
+                    if (soundArray == null || soundArray.Length == 0)
                         break;
                     
                     soundArray[nextSound].Play_New_Sound_At_Position(impactEffects[counter].soundEffect, hitPosition);
