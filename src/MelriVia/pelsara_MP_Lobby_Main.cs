@@ -201,6 +201,7 @@ namespace MelriVia
         {
             if (numGames > 0)
             {
+                roomNameToJoin = gameListNames[id];
                 Join_Game();
             }
             else
