@@ -416,7 +416,7 @@ namespace MelriVia {
                     Set_Current_MP_Level_Index(currentGameLevelIndex);
                 }
 
-                pelsara_MP.command_Load_MP_Scene?.Invoke(Get_Current_MP_Scene_Id());
+                pelsara_MP.command_Load_MP_Scene?.Invoke(usingRandomLevel ? Get_Current_MP_Scene_Id() : currentGameLevelIndex);
             }
         }
 
