@@ -588,7 +588,7 @@ namespace MelriVia
         {
             localPlayerSquadID = onlinePlayers[localPlayerOnlineIndex].squad;
 
-            if (eventSquadChange != null)
+            if (eventUpdateTeamColors != null)
             {
             	eventUpdateTeamColors();
             }
