@@ -186,7 +186,7 @@ namespace MelriVia {
 
         public virtual void rcvrpc_Receive_Player_Secondary_Weapon (int networkID, int weaponID) {
 
-            if (event_PlayerIncomingData1 != null) for (int i = 0; i < onlinePlayers.Length; i++) {
+            if (event_Player_Weapon_Received != null) for (int i = 0; i < onlinePlayers.Length; i++) {
                     if (onlinePlayers[i].networkID == networkID) {
                         if (event_Player_Weapon_Received != null) event_Player_Weapon_Received (i, weaponID);
                         break;
@@ -196,7 +196,7 @@ namespace MelriVia {
 
         public virtual void rcvrpc_Receive_Player_Equipment (int networkID, int equipment) {
 
-            if (event_PlayerIncomingData1 != null) for (int i = 0; i < onlinePlayers.Length; i++) {
+            if (event_Player_Equipment_Received != null) for (int i = 0; i < onlinePlayers.Length; i++) {
                     if (onlinePlayers[i].networkID == networkID) {
                         if (event_Player_Equipment_Received != null) event_Player_Equipment_Received (i, equipment);
                         break;
