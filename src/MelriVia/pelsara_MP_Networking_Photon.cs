@@ -137,7 +137,7 @@ namespace MelriVia
 			{
 				networkState = pelsara_MP.Network_State.Connecting;
 				PhotonNetwork.AutomaticallySyncScene = false;
-				PhotonNetwork.KeepAliveInBackground = 120000.0f; // keep connection alive in background for 2 min before disconnect
+				PhotonNetwork.KeepAliveInBackground = 120.0f; // keep connection alive in background for 2 min before disconnect
 				PhotonNetwork.NetworkingClient.LoadBalancingPeer.DisconnectTimeout = 65535;
 				PhotonNetwork.OfflineMode = false;
 				PhotonNetwork.PhotonServerSettings.AppSettings.AppVersion = pelsara_MP.GAME_VERSION;
@@ -667,7 +667,7 @@ namespace MelriVia
 					{
 						Create_Room_Suffix();
 
-						currentName = pelsara_MP.currentPlayerName + roomSuffix;
+						currentName = pelsara_MP.currentPlayerName + this.roomSuffix;
 					}
 					counter--;
 				}
