@@ -190,6 +190,13 @@ namespace MelriVia
 
             loginInProcess = false;
             isLoggedIn = true;
+            if (logoutInProcess)
+            {
+                VivoxVoiceManager.instance.Logout();
+                return;
+            }
+            VivoxVoiceManager.instance.AudioInputDevices.Muted = chatIsMuted;
+            VivoxVoiceManager.instance.AudioOutputDevices.Muted = chatIsMuted;
 
         }
         private void OnUserLoggedOut()
