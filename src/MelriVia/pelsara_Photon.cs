@@ -173,11 +173,19 @@ namespace MelriVia
         public override void OnRoomListUpdate(List<RoomInfo> roomList)
         {
             base.OnRoomListUpdate(roomList);
-            mpRoomList = roomList;
+            foreach (RoomInfo info in roomList)
+            {
+                int index = mpRoomList.FindIndex(r => r.Name == info.Name);
+                if (index != -1)
+                    mpRoomList.RemoveAt(index);
+                if (!info.RemovedFromList)
+                    mpRoomList.Add(info);
+            }
         }
 
         public override void OnJoinedLobby()
         {
+            mpRoomList.Clear();
             base.OnJoinedLobby();
             pelsara_MP_Networking.instance.On_Joined_Lobby();
         }

@@ -63,6 +63,7 @@ namespace Photon.Realtime
         public byte MaxPlayers { get { return maxPlayers; } }
         public int PlayerCount { get { return playerCount; } }
         public Hashtable CustomProperties { get { return customProperties; } }
+        public bool RemovedFromList { get; internal set; }
     }
 
     public class Room : RoomInfo
