@@ -86,6 +86,7 @@ namespace MelriVia
         void Beging_Sound_Sequence()
         {
             enabled = true;
+            stopSound = false;
 
             if (soundLoop != null)
             {
