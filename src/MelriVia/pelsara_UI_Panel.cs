@@ -119,7 +119,7 @@ namespace MelriVia
 
             bool reportClose = !panelPausing;
             Panel_Hide_Immediately();
-            if (mainWindow != null) mainWindow.Window_Closes();
+            if (reportClose && mainWindow != null) mainWindow.Window_Closes();
             if (reportClose && event_Window_Closes != null) event_Window_Closes();
         }
     }
