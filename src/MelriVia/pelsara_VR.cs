@@ -63,6 +63,7 @@ namespace MelriVia
                 menuButton = new pelsara_ButtonState();
 
                 Reset_Controller_Data();
+                isDominantHand = isDominant;
             }
 
             /// <summary>
