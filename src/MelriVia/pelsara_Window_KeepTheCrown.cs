@@ -107,6 +107,7 @@ namespace MelriVia {
       instance.timer = timeToHold;
       instance.invTimeForPoints = 1f / timeToHold;
       instance.pointsForChallenge = points;
+      instance.mainImage.enabled = true;
       instance.mainPanel.Panel_Show();
     }
 
