@@ -322,19 +322,24 @@ public class pelsara_BallonModeController : MonoBehaviour {
         Vector3 dir = new Vector3(Random.Range(-1.0f, 1.0f), 0, Random.Range(-1.0f, 1.0f)).normalized;
         Vector3 rayPos = randomPos + dir * minSpawnRadius + dir * (maxSpawnRadius - minSpawnRadius) * Random.Range(0.01f, 1.0f);
 
+        if (stack >= 32) {
+            rayPos.y = randomPos.y;
+            return rayPos;
+        }
+
         rayPos.y = 100.0f;
         RaycastHit hit;
 
         if (Physics.Raycast(rayPos, Vector3.down, out hit, 500.0f, mask, QueryTriggerInteraction.Ignore)) {
             // Check if the raycast "hit" a non-terrain object.
             if (hit.transform.tag != pelsara_Strings.terrainTag && hit.transform.tag != pelsara_Strings.spawnTag) {
-                return RandomPosition(stack++);
+                return RandomPosition(stack + 1);
             }
 
             return hit.point + (Vector3.up * Random.Range(0, maxSpawnHeight));
         }
 
-        return RandomPosition(stack++);
+        return RandomPosition(stack + 1);
     }
 
     private IEnumerator StartGameAudio() {
