@@ -303,6 +303,11 @@ public class pelsara_BombDropModeController : MonoBehaviour {
             return;
         }
 
+        if (spawner != null) {
+            StopCoroutine(spawner);
+            spawner = null;
+        }
+
         pelsara_BombPhysics.numMissedTargets = 0;
         GameManager.instance.Cancel_CoRoutines();
         pelsara_PlaneSelectionUI.isReady = false;
