@@ -44,6 +44,8 @@ public class pelsara_BombPhysics : MonoBehaviour
 	{
 		fired = false;
 		alreadyDetonated = false;
+		isPaused = false;
+		mainRigidBody.constraints = RigidbodyConstraints.None;
 
 		mainAudio.volume = 0f;
 		mainTransform.localScale = Vector3.zero; 
