@@ -256,7 +256,7 @@ public class pelsara_Controller : MonoBehaviour
 	protected virtual void Update()
 	{
 		byte deviceCount = 0;
-		deviceCount = (byte)InControl.InputManager.Devices.Count;
+		deviceCount = (byte)Mathf.Min(InControl.InputManager.Devices.Count, 4);
 		pelsara_GlobalVariables.lastPlayerToProvideInput = -1;
 		Reset_Global_Controller_Variables();
 		for (sbyte pad = 0; pad < deviceCount; pad++)
