@@ -61,6 +61,14 @@ public class pelsara_Data_Weapon : pelsara_Inventory_Item
         soundWield = currentWeaponVariable.soundWield;
         soundUnwield = currentWeaponVariable.soundUnwield;
         killFeedIcon = currentWeaponVariable.killFeedIcon;
+        accuracyDegradationTime = currentWeaponVariable.accuracyDegradationTime;
+        weaponStartingScale = currentWeaponVariable.weaponStartingScale;
+        shellEjectAgularRotationRandom = currentWeaponVariable.shellEjectAgularRotationRandom;
+        shellEjectVelocityRandom = currentWeaponVariable.shellEjectVelocityRandom;
+        colliderDimensions = currentWeaponVariable.colliderDimensions;
+        colliderPosition = currentWeaponVariable.colliderPosition;
+        hapticData = currentWeaponVariable.hapticData;
+        autoPickup = currentWeaponVariable.autoPickup;
     }
 
 
