@@ -307,11 +307,13 @@ public class pelsara_Main_Game : MonoBehaviour
         {
             maxLength *= 10;
         }
+        if (decimalPoints > 0 && length < decimalPoints + (f1 < 0f ? 3 : 2))
+            length = decimalPoints + (f1 < 0f ? 3 : 2);
 
         byteTotalLength = (byte)length;
 
         charArray[length--] = '\0';
-        for (; f1int != 0; f1int = f1int / 10)
+        for (; f1int != 0 || decimalPoints >= 0; f1int = f1int / 10)
         {
             charArray[length--] = (char)((f1int % 10) + 48);
 
