@@ -176,7 +176,10 @@ namespace Host
             map.playerMapBlip = new pelsara_MiniMap_Manager.MapObject { active = true, blipTransform = Obj("Player Blip", map.transform).transform };
             map.blipPrefabs = new GameObject[7];
             for (int i = 0; i < map.blipPrefabs.Length; i++)
+            {
                 map.blipPrefabs[i] = Model("Blip " + i, prefabs);
+                map.blipPrefabs[i].GetComponent<Renderer>().sharedMaterial = new Material((Shader)null);
+            }
         }
 
         // The level's HUD, tagged "UI": the modes put their own UI under it.

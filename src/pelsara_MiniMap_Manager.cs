@@ -124,6 +124,7 @@ public class MapObject
         if (!activeForScene || mapCamTransform == null)
         {
             this.enabled = false;
+            return;
         }
 
         //set all the positions of the map items
@@ -319,8 +320,12 @@ public class MapObject
     //update the size of the icons on the minimap
     void Set_Blip_Scales()
     {
-        byte tempCounter;
+        int tempCounter;
         Vector3 tempScale = cameraCurrentSize * Vector3.one;
+
+        //keep the edge of the map in line with the current camera size
+        distanceToEdge = cameraCurrentSize * distanceToEdgeReductionFactor;
+        distanceToEdgeSqr = distanceToEdge * distanceToEdge;
 
 
         //player map blip
@@ -394,6 +399,9 @@ public class MapObject
 						//found
 						o = masterBlipList[index];
 						o.blipTransform.gameObject.SetActive(true);
+						o.team = objectTeam;
+						o.blipColor = blipPrefabs[ID].GetComponentInChildren<Renderer>(true).sharedMaterial.color;
+						o.objectMat.color = o.blipColor;
 
 						//save index and exit the loop
 						locIndex = index;
