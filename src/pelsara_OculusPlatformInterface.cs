@@ -143,7 +143,7 @@ public class pelsara_OculusPlatformInterface
             return;
         }
 
-        Oculus.Platform.Leaderboards.GetEntriesAfterRank(pelsara_Leaderboards.instance.leaderBoardnames[pelsara_Leaderboards.instance.currentLeaderBoard], 10, globalStartIndex).OnComplete(OnGetLeaderboardEntries);
+        Oculus.Platform.Leaderboards.GetEntriesAfterRank(pelsara_Leaderboards.instance.leaderBoardnames[pelsara_Leaderboards.instance.currentLeaderBoard], 50, globalStartIndex).OnComplete(OnGetLeaderboardEntries);
     }
 
     static Oculus.Platform.Models.LeaderboardEntry entry;
@@ -162,7 +162,7 @@ public class pelsara_OculusPlatformInterface
             pelsara_Leaderboards.instance.numLeaderboardEntries = numReceived;
 
 
-            uint currentHighest = pelsara_Leaderboards.instance.leaderBoardEntries[pelsara_Leaderboards.instance.currentLeaderBoardIndex].serialPlayerRank;
+            uint currentHighest = pelsara_Leaderboards.instance.currentLeaderBoardIndex < numReceived ? pelsara_Leaderboards.instance.leaderBoardEntries[pelsara_Leaderboards.instance.currentLeaderBoardIndex].serialPlayerRank : 0u;
 
             pelsara_Leaderboards.instance.numLeaderboardEntries = 0;
             pelsara_Leaderboards.instance.currentLeaderBoardIndex = 0;
