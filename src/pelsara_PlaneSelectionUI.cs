@@ -127,7 +127,7 @@ public class pelsara_PlaneSelectionUI : MonoBehaviour
 
             for (int i = 0; i < planeScripts.Length; i++)
             {
-                planeScripts[i].pelsara_Update(currentPlaneRotationAngle, planeRotation);
+                if (planeScripts[i] != null) { planeScripts[i].pelsara_Update(currentPlaneRotationAngle, planeRotation); }
             }
 
             if (currentTime < timeToRotate) //Update Plane/Planet rotation Start
@@ -265,7 +265,7 @@ public class pelsara_PlaneSelectionUI : MonoBehaviour
             if (planePrefabs[i] != null) { count++; }
         }
 
-        planeScripts = new pelsara_PlaneSelect_Plane[count];
+        planeScripts = new pelsara_PlaneSelect_Plane[planeCount];
 
         //Instantiate planes and put them in position
 
@@ -285,8 +285,8 @@ public class pelsara_PlaneSelectionUI : MonoBehaviour
             plane.transform.LookAt(rootRotate);
             plane.transform.forward *= -1.0f;
 
-            planeScripts[cnt] = plane.GetComponent<pelsara_PlaneSelect_Plane>();
-            planeScripts[cnt++].Set_Local_Position(pos);
+            planeScripts[i] = plane.GetComponent<pelsara_PlaneSelect_Plane>();
+            planeScripts[i].Set_Local_Position(pos);
         }
     }
 
@@ -329,6 +329,7 @@ public class pelsara_PlaneSelectionUI : MonoBehaviour
             count -= Time.deltaTime;
             yield return null;
         }
+        count = 0;
         if (!cancel) { _Show_PlaneSelection(); }
     }
 
