@@ -575,7 +575,7 @@ using UnityEngine;
                         }
                         else
                         {
-                            if (pelsara_MP_Networked_Player.onlinePlayers[onlinePlayerIndex].squad == sceneManager.localPlayerSquadID)
+                            if (onlinePlayerIndex > -1 && pelsara_MP_Networked_Player.onlinePlayers[onlinePlayerIndex].squad == sceneManager.localPlayerSquadID)
                             {
                                 classRenderer.material.color = pelsara_Main_Game.squadColor;
                             }
