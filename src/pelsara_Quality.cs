@@ -98,7 +98,7 @@ public class pelsara_Quality : MonoBehaviour
         }
         else
         {
-            index = (int)(currentPercent * (pcLevels.Length - 1));
+            currentPercent = index / (float)(pcLevels.Length - 1);
             QualitySettings.SetQualityLevel(qualityLevelsPC[index]);
         }
         if (event_Quality_Settings_Changed != null) { event_Quality_Settings_Changed(); }
