@@ -445,7 +445,7 @@ public class pelsara_RingsModeController : MonoBehaviour
     {
         Transform target = pelsara_Vehicle_Airplane.instance.mainTransform;
 
-        float index = Mathf.Abs(Mathf.Min((instance.roundTime - Mathf.Max(0f, instance.timer - 15f)) * instance.inverseDifficulty, 1f));
+        float index = Mathf.Min(Mathf.Max(0f, instance.timer - instance.roundTime) * instance.inverseDifficulty, 1f);
 
         float d = Vector3.Distance(PlayerObjectController.instance.mainTransform.position, target.position);
         float xAngle = Mathf.Lerp(instance.roundStart.maxAngleOffset, instance.roundEnd.maxAngleOffset, index);
