@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Runtime.Serialization;
 using UnityEngine;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -378,6 +380,7 @@ public class pelsara_Saved_Settings : MonoBehaviour
         if (File.Exists(Application.persistentDataPath + "/savedGame.dat"))
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new Save_Data_Binder();
             FileStream file = File.Open(Application.persistentDataPath + "/savedGame.dat", FileMode.Open);
             pelsara_GlobalVariables.Save_Game_Data data = (pelsara_GlobalVariables.Save_Game_Data)bf.Deserialize(file);
             file.Close();
@@ -399,12 +402,23 @@ public class pelsara_Saved_Settings : MonoBehaviour
         if (File.Exists(Application.persistentDataPath + "/savedGameHeader.dat"))
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new Save_Data_Binder();
             FileStream file = File.Open(Application.persistentDataPath + "/savedGameHeader.dat", FileMode.Open);
             pelsara_GlobalVariables.Save_Game_Data_Header data = (pelsara_GlobalVariables.Save_Game_Data_Header)bf.Deserialize(file);
             file.Close();
             pelsara_GlobalVariables.spLevel = data.curLevel;
             pelsara_GlobalVariables.spMap = data.curMap;
             pelsara_GlobalVariables.levelStartingScore = data.spLevelStartingScore;
+        }
+    }
+
+    private sealed class Save_Data_Binder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            if (typeName == typeof(pelsara_GlobalVariables.Save_Game_Data).FullName) return typeof(pelsara_GlobalVariables.Save_Game_Data);
+            if (typeName == typeof(pelsara_GlobalVariables.Save_Game_Data_Header).FullName) return typeof(pelsara_GlobalVariables.Save_Game_Data_Header);
+            throw new SerializationException("Unexpected type in save data: " + typeName);
         }
     }
 }
