@@ -642,7 +642,11 @@ public class pelsara_Team_Manager : MonoBehaviour
             Local_Player_Team_Changed();
         }
         
-        Set_Player_To_Team_Squad(teamID,squadID, networkID);
+        int oldSquad = Get_Players_Team_Squad(teamID, networkID);
+        if (Set_Player_To_Team_Squad(teamID,squadID, networkID) && oldSquad > -1 && oldSquad != squadID)
+        {
+            Remove_Player_From_Squad(teamID, oldSquad, networkID);
+        }
         mainChat.Need_To_Check_Players();
         
     }
