@@ -30,6 +30,7 @@ public class pelsara_TutorialModeUI : MonoBehaviour
     void Awake()
     {
         instance = this;
+        noticeTransform = noticeCanvasGroup.transform;
     }
     void Start()
     { 
