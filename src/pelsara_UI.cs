@@ -523,7 +523,7 @@ public class pelsara_UI : MonoBehaviour {
 	public void Show_MainYesNo_Window( string newText) {
 		Show_Mouse();
 		mainMenu_YesNo.Set_Text(newText);
-		pelsara_Window_YesNo.instance.mainUIPanel.Panel_Hide();
+		pelsara_Window_YesNo.instance.mainUIPanel.Panel_Show();
 	}
 
 	public void Hide_YesNo_Window() {
