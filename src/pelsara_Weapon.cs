@@ -697,7 +697,7 @@ public class pelsara_Weapon : MonoBehaviour
 
     public virtual void Load_Full_Ammo_Clip_Into_Weapon()
     {
-        if (this.unlimitedAmmo)
+        if (!this.unlimitedAmmo)
         {
             int num = this.weaponItem.ammoClip.capacity - this.ammoCount;
             if (num > 0)
