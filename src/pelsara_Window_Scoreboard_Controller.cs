@@ -520,6 +520,8 @@ public class pelsara_Window_Scoreboard_Controller : MonoBehaviour
             }
         }
 
+        playerCount = j;
+
         // Sort Scores
         while ((updateCount < 100) & hasChangedSort)
         {
@@ -657,6 +659,7 @@ public class pelsara_Window_Scoreboard_Controller : MonoBehaviour
             {
                 if (scoreboards[i].playerRows[j] == row)
                 {
+                    teamIndex = (byte)i;
                     pelsara_Window_Scoreboard.scoreboardSelectedPlayer = j;
                     break;
                 }
