@@ -220,7 +220,7 @@ public class pelsara_Window_Scoreboard_FFA : MonoBehaviour
                     }
                 }
 
-                if (playerRows[pelsara_Window_Scoreboard.scoreboardSelectedPlayer].onlineIndex == pelsara_MP_Networked_Player.localPlayerOnlineIndex)
+                if (pelsara_Window_Scoreboard.scoreboardSelectedPlayer >= playerRows.Length || playerRows[pelsara_Window_Scoreboard.scoreboardSelectedPlayer].onlineIndex == pelsara_MP_Networked_Player.localPlayerOnlineIndex)
                 {
                     SetMuteIndicatorVisible(false);
                     SetReportIndicator(false);
@@ -304,12 +304,12 @@ public class pelsara_Window_Scoreboard_FFA : MonoBehaviour
 
     void LateUpdate()
     {
+        scoreboardsHandledInput = false;
+
         if (!shouldShowForGameType)
         {
             return;
         }
-
-        scoreboardsHandledInput = false;
     }
 
     private bool ShouldShowForGameType()
@@ -468,7 +468,7 @@ public class pelsara_Window_Scoreboard_FFA : MonoBehaviour
             }
         }
 
-        numRealPlayersOnTeam = rowIndex > endIndex ? endIndex - startIndex : rowIndex - startIndex;
+        numRealPlayersOnTeam = Mathf.Max(0, rowIndex > endIndex ? endIndex - startIndex : rowIndex - startIndex);
 
 
         for (int i = rowIndex; i < maxPlayers; i++)
@@ -502,7 +502,7 @@ public class pelsara_Window_Scoreboard_FFA : MonoBehaviour
 
         if (playerRows == null || playerRows.Length != numRealPlayersOnTeam)
         {
-            if (numRealPlayersOnTeam > 0)
+            if (numRealPlayersOnTeam >= 0)
             {
                 CreatePlayerRows(numRealPlayersOnTeam);
             }
@@ -615,7 +615,7 @@ public class pelsara_Window_Scoreboard_FFA : MonoBehaviour
 
     public void SelectRow(pelsara_Scoreboard_Row row)
     {
-        pelsara_Window_Scoreboard_Generic_Player_List.scoreboardSelectedTeam = teamID;
+        pelsara_Window_Scoreboard_Generic_Player_List.scoreboardSelectedTeam = panelIndex;
 
         for (int i = 0; i < playerRows.Length; i++)
         {
@@ -646,7 +646,7 @@ public class pelsara_Window_Scoreboard_FFA : MonoBehaviour
 
         if (pelsara_MP_Networked_Player.localPlayerTeamID == teamID)
         {
-            pelsara_Window_Scoreboard_Generic_Player_List.scoreboardSelectedTeam = teamID;
+            pelsara_Window_Scoreboard_Generic_Player_List.scoreboardSelectedTeam = panelIndex;
 
             for (i = 0; i < playerRows.Length; i++)
             {
