@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Crosstales.BWF;
 using Crosstales.BWF.Filter;
 using Crosstales.BWF.Manager;
@@ -7,6 +8,8 @@ using UnityEngine;
 
 public class pelsara_int_BadWordFilter : pelsara_External_Interface
 {
+    private readonly Dictionary<string, CB_Check_Complete> pendingChecks = new Dictionary<string, CB_Check_Complete>();
+
     public override void pelsara_Start()
     {
         base.pelsara_Start();
@@ -37,6 +40,13 @@ public class pelsara_int_BadWordFilter : pelsara_External_Interface
 
         this.event_Check_Complete = returnFunction;
 
+        string key = word ?? string.Empty;
+        CB_Check_Complete existing;
+        if (pendingChecks.TryGetValue(key, out existing))
+            pendingChecks[key] = existing + returnFunction;
+        else
+            pendingChecks[key] = returnFunction;
+
         Singleton<BadWordManager>.Instance.ContainsAsync(word);
         
        
@@ -45,9 +55,13 @@ public class pelsara_int_BadWordFilter : pelsara_External_Interface
     public void Bad_Word_Search_Results(string originalText, bool containsBadWords)
     {
 
-        if (event_Check_Complete != null)
+        string key = originalText ?? string.Empty;
+        CB_Check_Complete callback;
+        if (pendingChecks.TryGetValue(key, out callback))
         {
-            event_Check_Complete(!containsBadWords);
+            pendingChecks.Remove(key);
+            if (callback != null)
+                callback(!containsBadWords);
 
         }
 
