@@ -281,43 +281,43 @@ public class pelsara_Menu_Play : MonoBehaviour
 
 	private void Update_Stars()
 	{
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		int num4 = 0;
+		int ringsStars = 0;
+		int trialStars = 0;
+		int balloonStars = 0;
+		int bombsStars = 0;
 		switch (pelsara_RCAC.instance.maps[curMap].ID)
 		{
 		case 0:
-			num = pelsara_GlobalVariables.ringsStarsDesert;
-			num2 = pelsara_GlobalVariables.trialStarsDesert;
-			num3 = pelsara_GlobalVariables.balloonStarsDesert;
-			num4 = pelsara_GlobalVariables.bombsStarsDesert;
+			ringsStars = pelsara_GlobalVariables.ringsStarsDesert;
+			trialStars = pelsara_GlobalVariables.trialStarsDesert;
+			balloonStars = pelsara_GlobalVariables.balloonStarsDesert;
+			bombsStars = pelsara_GlobalVariables.bombsStarsDesert;
 			break;
 		case 1:
-			num = pelsara_GlobalVariables.ringsStarsIsland;
-			num2 = pelsara_GlobalVariables.trialStarsIsland;
-			num3 = pelsara_GlobalVariables.balloonStarsIsland;
-			num4 = pelsara_GlobalVariables.bombsStarsIsland;
+			ringsStars = pelsara_GlobalVariables.ringsStarsIsland;
+			trialStars = pelsara_GlobalVariables.trialStarsIsland;
+			balloonStars = pelsara_GlobalVariables.balloonStarsIsland;
+			bombsStars = pelsara_GlobalVariables.bombsStarsIsland;
 			break;
 		case 2:
-			num = pelsara_GlobalVariables.ringsStarsNeighbourhood;
-			num2 = pelsara_GlobalVariables.trialStarsNeighbourhood;
-			num3 = pelsara_GlobalVariables.balloonStarsNeighbourhood;
-			num4 = pelsara_GlobalVariables.bombsStarsNeighbourhood;
+			ringsStars = pelsara_GlobalVariables.ringsStarsNeighbourhood;
+			trialStars = pelsara_GlobalVariables.trialStarsNeighbourhood;
+			balloonStars = pelsara_GlobalVariables.balloonStarsNeighbourhood;
+			bombsStars = pelsara_GlobalVariables.bombsStarsNeighbourhood;
 			break;
 		case 3:
-			num = pelsara_GlobalVariables.ringsStarsTraining;
-			num2 = pelsara_GlobalVariables.trialStarsTraining;
-			num3 = pelsara_GlobalVariables.balloonStarsTraining;
-			num4 = pelsara_GlobalVariables.bombsStarsTraining;
+			ringsStars = pelsara_GlobalVariables.ringsStarsTraining;
+			trialStars = pelsara_GlobalVariables.trialStarsTraining;
+			balloonStars = pelsara_GlobalVariables.balloonStarsTraining;
+			bombsStars = pelsara_GlobalVariables.bombsStarsTraining;
 			break;
 		}
 		for (int i = 0; i < 3; i++)
 		{
-			starsBalloon[i].enabled = i < num3;
-			starsBomb[i].enabled = i < num4;
-			starsRing[i].enabled = i < num;
-			starsTimeTrial[i].enabled = i < num2;
+			starsBalloon[i].enabled = i < balloonStars;
+			starsBomb[i].enabled = i < bombsStars;
+			starsRing[i].enabled = i < ringsStars;
+			starsTimeTrial[i].enabled = i < trialStars;
 		}
 	}
 
@@ -327,7 +327,6 @@ public class pelsara_Menu_Play : MonoBehaviour
 		{
 			return;
 		}
-		int num;
 		switch (direction)
 		{
 		case modeDirection.Left:
@@ -335,12 +334,12 @@ public class pelsara_Menu_Play : MonoBehaviour
 			curModeCol = ((curModeCol != 0) ? 0 : 1);
 			break;
 		case modeDirection.Up:
-			num = --curModeRow;
-			curModeRow = ((num <= -1) ? 2 : curModeRow);
+			--curModeRow;
+			curModeRow = ((curModeRow <= -1) ? 2 : curModeRow);
 			break;
 		case modeDirection.Down:
-			num = ++curModeRow;
-			curModeRow = ((num >= 3) ? 0 : curModeRow);
+			++curModeRow;
+			curModeRow = ((curModeRow >= 3) ? 0 : curModeRow);
 			break;
 		}
 		Set_Selected_Mode();
@@ -432,8 +431,7 @@ public class pelsara_Menu_Play : MonoBehaviour
 				}
 				else
 				{
-					string text = "You need " + (1000 - pelsara_GlobalVariables.rewardPoints) + " points to be able to unlock this map";
-					pelsara_Window_Info.instance.Set_Text(text, true);
+					pelsara_Window_Info.instance.Set_Text("You need " + (1000 - pelsara_GlobalVariables.rewardPoints) + " points to be able to unlock this map", true);
 					openingWindow = 3;
 					windowPaused = true;
 					mainUIPanel.Panel_Hide();
@@ -479,7 +477,7 @@ public class pelsara_Menu_Play : MonoBehaviour
 			startingPlay = false;
 			return;
 		}
-		bool flag = true;
+		bool allMapsUnlocked = true;
 		pelsara_GlobalVariables.mapUnlocked[curMap] = true;
 		pelsara_GlobalVariables.tokens--;
 		pelsara_Saved_Settings.instance.Need_To_Save_Settings();
@@ -493,11 +491,11 @@ public class pelsara_Menu_Play : MonoBehaviour
 		{
 			if (!pelsara_GlobalVariables.mapUnlocked[j])
 			{
-				flag = false;
+				allMapsUnlocked = false;
 				break;
 			}
 		}
-		if (flag)
+		if (allMapsUnlocked)
 		{
 			GameManager.Award_Earned(pelsara_GlobalVariables.controllingPlayerIndex, 19);
 		}

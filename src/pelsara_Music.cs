@@ -36,8 +36,8 @@ public class pelsara_Music : MonoBehaviour
 
 	private void OnLevelWasLoaded(int level)
 	{
-		bool flag = level != pelsara_GlobalVariables.scene_Initial && level != pelsara_GlobalVariables.scene_Main_Menu && level != pelsara_GlobalVariables.scene_MP_Lobby && level != MelriVia.pelsara_Manager_Scene.sceneIndexLoadingScreen;
-		if (flag || flag != wasPlayingGameLevel)
+		bool isGameLevel = level != pelsara_GlobalVariables.scene_Initial && level != pelsara_GlobalVariables.scene_Main_Menu && level != pelsara_GlobalVariables.scene_MP_Lobby && level != MelriVia.pelsara_Manager_Scene.sceneIndexLoadingScreen;
+		if (isGameLevel || isGameLevel != wasPlayingGameLevel)
 		{
 			Stop_Track();
 			if (musicSource.volume > 0f)
@@ -46,16 +46,16 @@ public class pelsara_Music : MonoBehaviour
 				Start_Track();
 			}
 		}
-		wasPlayingGameLevel = flag;
+		wasPlayingGameLevel = isGameLevel;
 	}
 
 	private IEnumerator PlayTrack()
 	{
 		musicSource.PlayOneShot(musicTracks[curTrack]);
 		yield return new WaitForSeconds(musicTracks[curTrack].length);
-		int num = curTrack;
+		int lastTrack = curTrack;
 		curTrack = Random.Range(0, musicTracks.Count - 1);
-		curTrack = ((curTrack == num) ? (++curTrack) : curTrack);
+		curTrack = ((curTrack == lastTrack) ? (++curTrack) : curTrack);
 		curTrack = ((curTrack >= musicTracks.Count) ? 0 : curTrack);
 		StartCoroutine(PlayTrack());
 	}

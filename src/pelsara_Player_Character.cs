@@ -138,8 +138,8 @@ public class pelsara_Player_Character : MonoBehaviour
         if (mainRenderer != null)
         {
             //loop through materials and grab the one that matches this teams ID
-            byte num = (byte)characterData.teamMaterials.Length;
-            for (byte i = 0; i < num; i++)
+            byte numTeamMaterials = (byte)characterData.teamMaterials.Length;
+            for (byte i = 0; i < numTeamMaterials; i++)
             {
                 //check team ID
                 if (pelsara_Team_Manager.instance.teams[teamNumber].id == characterData.teamMaterials[i].team.id)

@@ -699,10 +699,10 @@ public class pelsara_Weapon : MonoBehaviour
     {
         if (!this.unlimitedAmmo)
         {
-            int num = this.weaponItem.ammoClip.capacity - this.ammoCount;
-            if (num > 0)
+            int missingRounds = this.weaponItem.ammoClip.capacity - this.ammoCount;
+            if (missingRounds > 0)
             {
-                this.ammoCount += num;
+                this.ammoCount += missingRounds;
                 return;
             }
         }
@@ -710,8 +710,7 @@ public class pelsara_Weapon : MonoBehaviour
 
     public int Get_Current_Weapon_Ammo_Count_In_Inventory()
     {
-        int num = 100;
-        return num;
+        return 100;
     }
 
     public int Get_Current_Weapon_Ammo_Clip_Capacity()

@@ -12,7 +12,7 @@ namespace MelriVia {
 
     public static void Pick_Closest_Plane(float maxDistanceSqr) {
       int i, newIndex = -1;
-      float num;
+      float angleToPlayer;
       float angle = maxDot;
       Vector3 planePosition = pelsara_Vehicle_Airplane.instance.mainTransform.position;
       Vector3 planeForward = pelsara_Vehicle_Airplane.instance.mainTransform.forward;
@@ -23,9 +23,9 @@ namespace MelriVia {
             pelsara_MP_Networked_Player.onlinePlayers[i].playerGameObject != null) {
           Vector3 playerPosition = pelsara_MP_Networked_Player.onlinePlayers[i].playerGameObject.transform.position;
           if ((planePosition - playerPosition).sqrMagnitude < maxDistanceSqr) {
-            num = Get_Angle_To_Player(angle, planePosition, planeForward, playerPosition);
-            if (num > angle) {
-              angle = num;
+            angleToPlayer = Get_Angle_To_Player(angle, planePosition, planeForward, playerPosition);
+            if (angleToPlayer > angle) {
+              angle = angleToPlayer;
               newIndex = i;
             }
           }
@@ -44,7 +44,7 @@ namespace MelriVia {
                                              Vector3 enemyPosition) {
       Vector3 relativeEnemyPosition = (playerPosition - enemyPosition).normalized;
       float dot = Vector3.Dot(planeForward, relativeEnemyPosition);
-      float num;
+      float pitchDot;
       if (dot < angleToBeat) {
         return dot;
       }
@@ -61,8 +61,8 @@ namespace MelriVia {
       localPosition2 = localPosition;
       localPosition2.x = 0;
       localPosition2 = localPosition2.normalized;
-      num = Vector3.Dot(planeForward, localPosition2);
-      if (num < (localPosition2.y < 0 ? maxUpDot : maxDownDot)) {
+      pitchDot = Vector3.Dot(planeForward, localPosition2);
+      if (pitchDot < (localPosition2.y < 0 ? maxUpDot : maxDownDot)) {
         return -1;
       }
       return dot;

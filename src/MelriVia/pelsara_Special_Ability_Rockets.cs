@@ -7,7 +7,7 @@ namespace MelriVia {
 
     public static void Pick_Closest_Plane(float maxDistanceSqr) {
       int i, newIndex = -1;
-      float num;
+      float dot;
       float angle = maxDot;
       Vector3 planePosition = pelsara_Vehicle_Airplane.instance.mainTransform.position;
       Vector3 planeForward = pelsara_Vehicle_Airplane.instance.mainTransform.forward;
@@ -22,9 +22,9 @@ namespace MelriVia {
           Vector3 playerPosition = pelsara_MP_Networked_Player.onlinePlayers[i].playerGameObject.transform.position;
           if ((planePosition - playerPosition).sqrMagnitude < maxDistanceSqr) {
             relativeEnemyPosition = (playerPosition - planePosition).normalized;
-            num = Vector3.Dot(planeForward, relativeEnemyPosition);
-            if (num > angle) {
-              angle = num;
+            dot = Vector3.Dot(planeForward, relativeEnemyPosition);
+            if (dot > angle) {
+              angle = dot;
               newIndex = i;
             }
           }
