@@ -431,7 +431,7 @@ public class pelsara_Menu_Play : MonoBehaviour
 				}
 				else
 				{
-					pelsara_Window_Info.instance.Set_Text("You need " + (1000 - pelsara_GlobalVariables.rewardPoints) + " points to be able to unlock this map", true);
+					pelsara_Window_Info.instance.Set_Text("You need " + (pelsara_GlobalVariables.MAX_REWARD_POINTS - pelsara_GlobalVariables.rewardPoints) + " points to be able to unlock this map", true);
 					openingWindow = 3;
 					windowPaused = true;
 					mainUIPanel.Panel_Hide();

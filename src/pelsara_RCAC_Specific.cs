@@ -140,13 +140,13 @@ public class pelsara_RCAC_Specific : MonoBehaviour
             return;
         }
         pelsara_GlobalVariables.rewardPoints += points;
-        while (pelsara_GlobalVariables.rewardPoints >= 1000 && pelsara_GlobalVariables.tokens < 99)
+        while (pelsara_GlobalVariables.rewardPoints >= pelsara_GlobalVariables.MAX_REWARD_POINTS && pelsara_GlobalVariables.tokens < 99)
         {
             pelsara_GlobalVariables.earnedTokens++;
             pelsara_GlobalVariables.earnedTokens = (pelsara_GlobalVariables.earnedTokens < 99) ? pelsara_GlobalVariables.earnedTokens : 99;
             if (pelsara_GlobalVariables.earnedTokens == 20)
             { GameManager.Award_Earned(pelsara_GlobalVariables.controllingPlayerIndex, 22); }
-            pelsara_GlobalVariables.rewardPoints -= 1000;
+            pelsara_GlobalVariables.rewardPoints -= pelsara_GlobalVariables.MAX_REWARD_POINTS;
             if (pelsara_GlobalVariables.tokens < 99)
             {
                 pelsara_GlobalVariables.tokens++;
