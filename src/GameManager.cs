@@ -378,7 +378,7 @@ public class GameManager : MonoBehaviour
             //Some code to increase the rotation over time.
             rotateSmoothing += Time.deltaTime * rampUpTime;
             if (rotateSmoothing > 1) rotateSmoothing = 1;
-            mainPlayerGameObject.transform.rotation = Quaternion.LookRotation(Quaternion.Euler(0, -rotateSpeed * rotateSmoothing * rotateSmoothing * 0.017453292f * Time.deltaTime * lastRotateAmt, 0) * mainPlayerGameObject.transform.forward);
+            mainPlayerGameObject.transform.rotation = Quaternion.LookRotation(Quaternion.Euler(0, -rotateSpeed * rotateSmoothing * rotateSmoothing * Mathf.Deg2Rad * Time.deltaTime * lastRotateAmt, 0) * mainPlayerGameObject.transform.forward);
 
             //Only update blinders when turning if a blinder is in use.
             if (pelsara_GlobalVariables.blinderValue > 0)
@@ -391,7 +391,7 @@ public class GameManager : MonoBehaviour
             //Some code to increase the rotation over time.
             rotateSmoothing += Time.deltaTime * rampUpTime;
             if (rotateSmoothing > 1) rotateSmoothing = 1;
-            mainPlayerGameObject.transform.rotation = Quaternion.LookRotation(Quaternion.Euler(0, rotateSpeed * rotateSmoothing * rotateSmoothing * 0.017453292f * Time.deltaTime * lastRotateAmt, 0) * mainPlayerGameObject.transform.forward);
+            mainPlayerGameObject.transform.rotation = Quaternion.LookRotation(Quaternion.Euler(0, rotateSpeed * rotateSmoothing * rotateSmoothing * Mathf.Deg2Rad * Time.deltaTime * lastRotateAmt, 0) * mainPlayerGameObject.transform.forward);
 
             //Only update blinders when turning if a blinder is in use.
             if (pelsara_GlobalVariables.blinderValue > 0)
@@ -403,7 +403,7 @@ public class GameManager : MonoBehaviour
             if (rotateSmoothing <= 0) rotateDirection = 0;
             rotateSmoothing = rotateSmoothing < 0 ? 0 : rotateSmoothing;
 
-            mainPlayerGameObject.transform.rotation = Quaternion.LookRotation(Quaternion.Euler(0, rotateSpeed * rotateDirection * rotateSmoothing * rotateSmoothing * lastRotateAmt * 0.017453292f * Time.deltaTime, 0) * mainPlayerGameObject.transform.forward);
+            mainPlayerGameObject.transform.rotation = Quaternion.LookRotation(Quaternion.Euler(0, rotateSpeed * rotateDirection * rotateSmoothing * rotateSmoothing * lastRotateAmt * Mathf.Deg2Rad * Time.deltaTime, 0) * mainPlayerGameObject.transform.forward);
             if (pelsara_GlobalVariables.blinderValue > 0)
             {
                 pelsara_Variables.New_Blinder_Scale(1 - rotateSmoothing, pelsara_GlobalVariables.blinderValue);

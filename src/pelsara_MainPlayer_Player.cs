@@ -382,7 +382,7 @@ public class pelsara_MainPlayer_Player : pelsara_Player
         sceneManager.mainPlayerViewPlanes = GeometryUtility.CalculateFrustumPlanes(cameraMainPlayer);
         if (lastCameraFOV != cameraMainPlayer.fieldOfView)
         {
-            sceneManager.cameraFOV_Tangent = Mathf.Tan(0.017453292f * (cameraMainPlayer.fieldOfView * 0.5f));
+            sceneManager.cameraFOV_Tangent = Mathf.Tan(Mathf.Deg2Rad * (cameraMainPlayer.fieldOfView * 0.5f));
             lastCameraFOV = cameraMainPlayer.fieldOfView;
         }
 
