@@ -198,12 +198,12 @@ namespace MelriVia
 		{
 			if ((!pelsara_Variables.vignetteActive) && (blindersEnabled))
 			{
-				Reset_Blinders();
+				Disable_Blinders();
 				return;
 			}
 			else if ((pelsara_Variables.vignetteActive) && (!blindersEnabled))
 			{
-				Disable_Blinders();
+				Reset_Blinders();
 				return;
 			}
 		}

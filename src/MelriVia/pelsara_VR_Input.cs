@@ -123,12 +123,12 @@ namespace MelriVia
                 {
                     wasButtonPressed = true;
                     timeHeld = 0.0f;
-                    isButtonBeingTouched = false;
                     isBeingHeld = true;
                     if (isButtonBeingTouched)
                     {
                         cancelTouch = true;
                     }
+                    isButtonBeingTouched = false;
                     ignoreButtonUp = false;
                 }
                 else

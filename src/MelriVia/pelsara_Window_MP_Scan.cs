@@ -109,9 +109,9 @@ namespace MelriVia
                     instance.mainText.SetCharArray(instance.strMultiple);
                     return;
                 default:
+                    pelsara_Main_Game.instance.Set_Character_Array_To_Int(count);
                     instance.strMultiple2[0]                = pelsara_Main_Game.instance.charArray[0];
                     instance.strMultiple2[1]                = pelsara_Main_Game.instance.charArray[1];
-                    pelsara_Main_Game.instance.Set_Character_Array_To_Int(count);
                     instance.mainText.SetCharArray(instance.strMultiple2);
                     return;
             }
